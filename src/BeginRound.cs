@@ -1,0 +1,55 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Starts a round by ordering all units by randomised agility, highest first.
+/// </summary>
+public class BeginRound : GameState
+{
+    public class ReverseSort : IComparer<float>
+    {
+        public int Compare(float a, float b)
+        {
+            return b.CompareTo(a);
+        }
+    }
+
+    public BeginRound(StateMachine<GameState> parent) : base(parent)
+    {        
+    }
+
+    public override void Tick()
+    {
+    }
+
+    public override void Enter()
+    {
+        base.Enter();
+
+        if (UnitManager.Instance.GetUnits().Count < 1)
+        {
+            Debug.LogWarning("Gameplay State Cancelled, No Units Available");
+            stateMachine.ClearState();
+            return;
+        }
+
+        List<Unit> tempList = new List<Unit>();
+
+        // Keys are unique, so two units rolling the same value leave only the later one in the
+        // round.
+        SortedDictionary<float, Unit> dictUnitsBySortOrder = new SortedDictionary<float, Unit>(new BeginRound.ReverseSort());
+
+        foreach (Unit unit in UnitManager.Instance.GetUnits())
+        {
+            //sortOrder = roll between 0.5 and 1.5 then multiply by unit's agility
+            dictUnitsBySortOrder[(UnityEngine.Random.value + 0.5f) * unit.GetStat(StatType.Agility)] = unit;
+        }
+
+        foreach (KeyValuePair<float, Unit> item in dictUnitsBySortOrder)
+        {
+            tempList.Add(item.Value);
+        }
+
+        stateMachine.GetState<NextTurn>().Enter(tempList);
+    }
+}

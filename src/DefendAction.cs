@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Defend Action", menuName = "Game Assets/Actions/Defend Action", order = 1)]
+public class DefendAction : UnitAction
+{
+}
