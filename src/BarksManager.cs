@@ -2,6 +2,41 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// One line a unit can bark, in AmountVariations wordings. Its localization keys are the unit's
+/// display name, LocKey, "_" and a variation number from 1.
+/// </summary>
+[System.Serializable]
+public class Bark
+{
+    public string LocKey;
+    public int AmountVariations = 1;
+    public BarkActionType BarkType;
+    /// <summary>
+    /// Empty makes the bark fit every detail of its type, such as every buff spell.
+    /// </summary>
+    public string ActionTypeDetails = "";
+    [Tooltip("Minutes before this wording can be used again.")] public float Cooldown;
+    /// <summary>
+    /// Highest HP share, 0 to 1, at which the bark fits; backup barks keep 1.
+    /// </summary>
+    public float SelfHPCondition = 1.0f;
+    public float TargetHPCondition = 1.0f;
+}
+
+/// <summary>
+/// A unit's voice: its barks, bubble colour and voice clip. Unit_DisplayName must equal the
+/// unit's displayName.
+/// </summary>
+[System.Serializable]
+public class UnitVoice
+{
+    public string Unit_DisplayName;
+    public List<Bark> UnitBarks = new List<Bark>();
+    public Color SpeechBubbleColor = Color.white;
+    public AudioClip VoiceClip;
+}
+
+/// <summary>
 /// Originally containing the above variables, it felt necsesary to make this sepperate one as well, to allow for a singleton that has acess to all the above
 /// information at once
 /// </summary>

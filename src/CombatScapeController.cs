@@ -541,7 +541,7 @@ public class CombatScapeController : MonoBehaviour
                 // Only Black magic gets its own cast trigger. Every other school uses the White
                 // magic cast.
                 switch(SpellUsed.magicSchool){
-                    case UnitAction.School.Black: SpellTrigger = "CastingBlackMagic"; break;
+                    case UnitAction.School.BlackMagic: SpellTrigger = "CastingBlackMagic"; break;
                     default: SpellTrigger = "CastingWhiteMagic"; break;
                 }//Doesn't matter which element it is, because VFXHandler is a single animator.
 
@@ -621,10 +621,10 @@ public class CombatScapeController : MonoBehaviour
                     DamageNumberControllerScript AffectedDamageController = DamageController;
                     Hostile = SpellUsed.hostile;
 
-                    // Self effects, and IgnoreTargeting effects whose target is the caster, play
+                    // Self effects, and Target effects whose target is the caster, play
                     // on the attacker's animator and number controller. They always count as
                     // friendly.
-                    if( CurrentPart.target == SpellEffect.TargetType.Self || (AffectedTarget == activeUnit && (CurrentPart.target == SpellEffect.TargetType.IgnoreTargeting))){
+                    if( CurrentPart.target == SpellEffect.TargetType.Self || (AffectedTarget == activeUnit && (CurrentPart.target == SpellEffect.TargetType.Target))){
 
                         AffectedTarget = activeUnit;
                         AffectedAnimator = AttackerAnimator;
@@ -647,7 +647,7 @@ public class CombatScapeController : MonoBehaviour
                     if(Hostile){
 
                         // Damage spells only cause damage, no method for anything else was added.
-                        if(CurrentPart.type == SpellEffect.EffectType.Damage){
+                        if(CurrentPart.type == SpellEffect.EffectType.DirectDamage){
 
                             // Clamped at zero. For example, 10 HP hit for 25 shows 0, not -15.
                             RemainingHP = Mathf.Max(AffectedTarget.CurrentHP - CurrentPart.potency, 0);

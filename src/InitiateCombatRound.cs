@@ -147,9 +147,7 @@ public class InitiateCombatRound : GameState
 
             List<Unit> spellEffectRange = new List<Unit>();
 
-            // With a filter other than None, Allies or Enemies the list stays empty and the spell
-            // produces no events.
-            if(spellAction.targetFilter == UnitAction.TargetFilter.None)
+            if(spellAction.targetFilter == UnitAction.TargetFilter.All)
             {
                 spellEffectRange = Pathfinding.GetUnitsInRange(targetUnit.Location, 0, spellAction.aoeSize);
             } else if(spellAction.targetFilter == UnitAction.TargetFilter.Allies)
@@ -245,7 +243,7 @@ public class InitiateCombatRound : GameState
 
             List<Unit> spellEffectRange = new List<Unit>();
 
-            if (spellAction.targetFilter == UnitAction.TargetFilter.None)
+            if (spellAction.targetFilter == UnitAction.TargetFilter.All)
             {
                 spellEffectRange = Pathfinding.GetUnitsInRange(targetUnit.Location, 0, spellAction.aoeSize);
             }

@@ -27,7 +27,7 @@ public class ProgressManager : Singleton<ProgressManager>
 	public void SaveState()
 	{
 		// Units are keyed by name, so allies with the same name share one entry.
-		List<Unit> alliedUnits = UnitManager.Instance.GetUnits().FindAll(x => x.team == Team.Allies);
+		List<Unit> alliedUnits = UnitManager.Instance.GetUnits().FindAll(x => x.team == Unit.Team.Player);
 
 		foreach(var u in alliedUnits)
 		{

@@ -115,9 +115,9 @@ public class ResolveCombatRound : GameState
 							attack.action is SpellAction ? (SpellAction)attack.action : ((ItemAction)attack.action).spellOnUse;
 						SpellEffect effect =
 							spell.effects[spell.effects.FindIndex(x => x.type == SpellEffect.EffectType.FocusTarget)];
-						// An Enemy focus makes the target hold the caster as its last attacked
+						// A Target focus makes the target hold the caster as its last attacked
 						// unit; a Self focus makes the caster hold the target.
-						if (effect.target == SpellEffect.TargetType.Enemy)
+						if (effect.target == SpellEffect.TargetType.Target)
 							attack.target.AI_LastAttackedTarget = attack.unit;
 						else if (effect.target == SpellEffect.TargetType.Self)
 							attack.unit.AI_LastAttackedTarget = attack.target;

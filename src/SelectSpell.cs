@@ -189,8 +189,8 @@ public class SelectSpell : GameState
 				return true;
 			if(defender.team != attacker.team && act.targetFilter == UnitAction.TargetFilter.Enemies)
 				return true;
-			// Both accepts any unit in range, the caster included.
-			if(act.targetFilter == UnitAction.TargetFilter.Both)
+			// All accepts any unit in range, the caster included.
+			if(act.targetFilter == UnitAction.TargetFilter.All)
 				return true;
 		}
 		return false;

@@ -24,11 +24,11 @@ public class URLScript : MonoBehaviour
 	
 	public void OnMouseEnter() {
 		// The hotspot is 4 units right of the texture's top-left corner, not its centre.
-		Cursor.SetCursor(cursorTexture, new Vector2(4.0f, 0.0f), CursorMode.Auto);
+		UnityEngine.Cursor.SetCursor(cursorTexture, new Vector2(4.0f, 0.0f), CursorMode.Auto);
 	}
 
 	public void OnMouseExit() {
 		// Passing null restores the default system cursor.
-		Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
+		UnityEngine.Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
 	}
 }

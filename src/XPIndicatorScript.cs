@@ -68,7 +68,7 @@ public class XPIndicatorScript : MonoBehaviour
     public void ShowXPGain(Unit UnitGainingXP, int XpGained)
     {
         // Only allied units show an XP popup; other teams are ignored and nothing moves.
-        if (UnitGainingXP.team == Unit.Team.ally)
+        if (UnitGainingXP.team == Unit.Team.Player)
         {
             XPBeingAdded = XpGained;
             MoveToUnit(UnitGainingXP);

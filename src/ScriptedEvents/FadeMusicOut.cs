@@ -10,7 +10,7 @@ namespace ScriptedEvents
         private bool FireAndForget;
         private MusicController MyMusicCTR;
         
-        public FadeMusicOut(string Music, float TimeForFade, bool fireAndForget = false)
+        public FadeMusicOut(string Music, float TimeForFade = 2f, bool fireAndForget = false)
         {
             this.Music = Music;
             this.TimeForFade = TimeForFade;

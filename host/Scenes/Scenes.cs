@@ -1,0 +1,43 @@
+// The host's scene builders: what each scene file would hold (objects, names, tags, components,
+// inspector values and the animator data of their controllers). No art: sprites and clips stay empty.
+using System;
+using System.Reflection;
+using StandIn;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public static void RegisterAll()
+	{
+		Engine.RegisterScene("TitleScreen", TitleScreen);
+		Engine.RegisterScene("VolumeControl", VolumeControl);
+		Engine.RegisterScene("GameOver", GameOver);
+	}
+
+	/// <summary>A new object, under a parent if one is given.</summary>
+	public static GameObject Make(string name, GameObject parent = null, string tag = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent) go.transform.SetParent(parent.transform);
+		if (tag != null) go.tag = tag;
+		return go;
+	}
+
+	/// <summary>Sets a serialized field, private ones too, as the inspector does.</summary>
+	public static void Set(object target, string field, object value)
+	{
+		Type type = target.GetType();
+		FieldInfo info = null;
+		for (; info == null && type != null; type = type.BaseType)
+			info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		info.SetValue(target, value);
+	}
+
+	/// <summary>An animator whose controller holds the given states, transitions and events.</summary>
+	public static Animator Animate(GameObject go, RuntimeAnimatorController controller = null)
+	{
+		Animator animator = go.AddComponent<Animator>();
+		if (controller != null) animator.runtimeAnimatorController = controller;
+		return animator;
+	}
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class PathfindingTests : EngineTest
+{
+	[Fact]
+	public void MoveRangeSpendsTheMoveStatOnTerrainCostsAndStopsAtEnemies()
+	{
+		Unit hero = null;
+		Engine.Build(() =>
+		{
+			new GameObject("MapManager").AddComponent<MapManager>();
+			new GameObject("UnitManager").AddComponent<UnitManager>();
+			TerrainType plains = Terrain("Plains", 1f), forest = Terrain("Forest", 2f), wall = Terrain("Wall", 255f);
+			var tiles = new Dictionary<(int, int), MapTile>();
+			for (int x = 0; x < 5; x++)
+				for (int y = 0; y < 3; y++)
+					tiles[(x, y)] = Tile(x, y, (x, y) == (1, 0) ? forest : (x, y) == (1, 2) ? wall : plains);
+			hero = MakeUnit("Hero", Unit.Team.Player, tiles[(0, 1)], move: 3f);
+			MakeUnit("Foe", Unit.Team.Enemy, tiles[(2, 1)]);
+		});
+
+		List<MapTile> reach = Pathfinding.GetMovementTiles(hero);
+
+		// From (0,1) with 3 points: plains cost 1, the forest at (1,0) costs 2, the wall at (1,2)
+		// is closed and the enemy at (2,1) shuts the way east.
+		var expected = new[] { (0, 1), (0, 0), (0, 2), (1, 1), (1, 0) };
+		Assert.Equal(expected.OrderBy(t => t), reach.Select(t => (t.x, t.y)).OrderBy(t => t));
+		Assert.Equal((0, 1), (reach[0].x, reach[0].y));
+	}
+}
