@@ -1,8 +1,8 @@
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Test helpers: each test starts from an empty engine, and builds the objects it needs the way a
