@@ -23,6 +23,6 @@ public class GameDataManager : Singleton<GameDataManager>
 	public float GetMoveCost(UnitType u, TerrainType t)
 	{
 		// Table columns are terrain and rows are unit types, hence the swapped argument order.
-		return moveCost[t, u];
+		return moveCost[t.name, u.ToString()];
 	}
 }

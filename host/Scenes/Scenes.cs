@@ -12,6 +12,9 @@ public static partial class Scenes
 		Engine.RegisterScene("TitleScreen", TitleScreen);
 		Engine.RegisterScene("VolumeControl", VolumeControl);
 		Engine.RegisterScene("GameOver", GameOver);
+		Engine.RegisterScene("Interface", Interface);
+		Engine.RegisterScene("WorldMap", WorldMap);
+		Engine.RegisterScene("VillageMap", VillageMap);
 	}
 
 	/// <summary>A new object, under a parent if one is given.</summary>
@@ -39,5 +42,17 @@ public static partial class Scenes
 		Animator animator = go.AddComponent<Animator>();
 		if (controller != null) animator.runtimeAnimatorController = controller;
 		return animator;
+	}
+
+	/// <summary>
+	/// A unit's animator: its walk states follow the Face* triggers, Front facing down the map.
+	/// </summary>
+	public static Animator WalkingAnimator(GameObject go)
+	{
+		return Animate(go, new RuntimeAnimatorController()
+			.AddState("Base_Walk_Front").AddTransition("FaceDown", "Base_Walk_Front")
+			.AddState("Base_Walk_Back").AddTransition("FaceUp", "Base_Walk_Back")
+			.AddState("Base_Walk_Left").AddTransition("FaceLeft", "Base_Walk_Left")
+			.AddState("Base_Walk_Right").AddTransition("FaceRight", "Base_Walk_Right"));
 	}
 }

@@ -32,6 +32,7 @@ public static partial class Scenes
 		link.AddComponent<BoxCollider>();
 		URLScript url = link.AddComponent<URLScript>();
 		url.URLDestination = "https://example.com/";
+		url.cursorTexture = new Texture2D { name = "LinkCursor" };
 		link.AddComponent<Button>().onClick.AddListener(url.ClickURL);
 	}
 
@@ -65,6 +66,7 @@ public static partial class Scenes
 		VolumeControlScript control = root.AddComponent<VolumeControlScript>();
 		GameObject menu = Make("VolumeOptions", root);
 		Toggle menuToggle = menu.AddComponent<Toggle>();
+		menuToggle.isOn = false;
 		VolumeOptions options = menu.AddComponent<VolumeOptions>();
 		control.VolumeSystem = options;
 		menuToggle.onValueChanged.AddListener(on => options.ToggleSlidersButton_Click());
@@ -74,16 +76,19 @@ public static partial class Scenes
 		string[] channels = { "Sound", "Music", "Voice" };
 		System.Action[] clicks = { options.ToggleMuteSoundButton_Click, options.ToggleMuteMusicButton_Click, options.ToggleMuteVoiceButton_Click };
 		System.Action[] slides = { options.SoundSlider_ValueChanged, options.MusicSlider_ValueChanged, options.VoiceSlider_ValueChanged };
+		float[] volumes = { control.SoundVolume, control.MusicVolume, control.VoiceVolume };
 		for (int i = 0; i < channels.Length; i++)
 		{
 			string channel = channels[i];
 			System.Action click = clicks[i], slide = slides[i];
 			GameObject mute = Make("Mute" + channel + "Button", sliders);
 			Toggle toggle = mute.AddComponent<Toggle>();
+			toggle.isOn = false;
 			GameObject muted = Make("Muted" + channel + "Image", sliders);
 			muted.AddComponent<Image>();
 			GameObject slider = Make(channel + "Slider", sliders);
 			Slider bar = slider.AddComponent<Slider>();
+			bar.value = volumes[i];
 			Set(options, "Mute" + channel + "Button", mute);
 			Set(options, "Muted" + channel + "Image", muted);
 			Set(options, channel + "Slider", slider);

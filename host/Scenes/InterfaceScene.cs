@@ -1,0 +1,9 @@
+// Scene builder for Interface.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public static void Interface()
+	{
+	}
+}

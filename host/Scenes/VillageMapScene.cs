@@ -1,0 +1,9 @@
+// Scene builder for VillageMap.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public static void VillageMap()
+	{
+	}
+}
