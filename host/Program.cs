@@ -22,9 +22,11 @@ public static class Program
 		{ "submit", "Submit" }, { "cancel", "Cancel" },
 	};
 
-	static readonly Dictionary<Component, string> pendingTexts = new Dictionary<Component, string>();
+	/// <summary>Frames a text must stay unchanged to count as shown whole.</summary>
+	const int SettleFrames = 10;
+	static readonly Dictionary<Component, (string text, int frame)> pendingTexts = new Dictionary<Component, (string, int)>();
 	static readonly Dictionary<Component, string> shownTexts = new Dictionary<Component, string>();
-	static readonly HashSet<Component> changedThisFrame = new HashSet<Component>();
+	static int frame;
 	static string lastState;
 	static GameObject hovered;
 
@@ -44,6 +46,7 @@ public static class Program
 			if (words.Length == 0 || words[0].StartsWith("#")) continue;
 			if (!Run(words)) break;
 		}
+		foreach (var kv in new List<KeyValuePair<Component, (string text, int frame)>>(pendingTexts)) Show(kv.Key, kv.Value.text);
 		return 0;
 	}
 
@@ -65,13 +68,31 @@ public static class Program
 		return !Engine.QuitRequested;
 	}
 
+	/// <summary>
+	/// Keeps a text until it settles; a text that grows letter by letter stays one line, one
+	/// replaced by other text is shown first, and one cleared before it settled is not shown.
+	/// </summary>
 	static void OnTextSet(Component c, string text)
 	{
-		string before;
-		bool known = pendingTexts.TryGetValue(c, out before) || shownTexts.TryGetValue(c, out before);
-		if (known && before == text) return;
-		pendingTexts[c] = text;
-		changedThisFrame.Add(c);
+		(string text, int frame) pending;
+		string shown;
+		if (pendingTexts.TryGetValue(c, out pending))
+		{
+			if (pending.text == text) return;
+			if (text.Length > 0 && !text.StartsWith(pending.text)) Show(c, pending.text);
+		}
+		else if (shownTexts.TryGetValue(c, out shown) && shown == text) return;
+		pendingTexts[c] = (text, frame);
+	}
+
+	static void Show(Component c, string text)
+	{
+		pendingTexts.Remove(c);
+		string shown;
+		shownTexts.TryGetValue(c, out shown);
+		if (!string.IsNullOrEmpty(text) && text != shown)
+			Engine.Output("[" + (c ? c.name : "?") + "] " + text.Replace("\n", " / "));
+		shownTexts[c] = text;
 	}
 
 	static void Push(string stick) { Engine.SetAxis(Sticks[stick].axis, Sticks[stick].value); }
@@ -129,23 +150,15 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Runs one frame, then prints each text that has stopped changing (so a line typed letter by
-	/// letter shows once, whole) and the state of a battle or of the village when it changes.
+	/// Runs one frame, then prints each text that has settled (so a line typed letter by letter
+	/// shows once, whole) and the state of a battle or of the village when it changes.
 	/// </summary>
 	public static void Frame()
 	{
 		Engine.Frame();
-		foreach (var kv in new List<KeyValuePair<Component, string>>(pendingTexts))
-		{
-			if (changedThisFrame.Contains(kv.Key)) continue;
-			pendingTexts.Remove(kv.Key);
-			string shown;
-			shownTexts.TryGetValue(kv.Key, out shown);
-			if (!string.IsNullOrEmpty(kv.Value) && kv.Value != shown)
-				Engine.Output("[" + (kv.Key ? kv.Key.name : "?") + "] " + kv.Value.Replace("\n", " / "));
-			shownTexts[kv.Key] = kv.Value;
-		}
-		changedThisFrame.Clear();
+		frame++;
+		foreach (var kv in new List<KeyValuePair<Component, (string text, int frame)>>(pendingTexts))
+			if (frame - kv.Value.frame >= SettleFrames || Engine.QuitRequested) Show(kv.Key, kv.Value.text);
 		string state = CurrentState();
 		if (state != lastState && state != null) Engine.Output("State: " + state);
 		lastState = state;

@@ -59,8 +59,8 @@ public class Location : MonoBehaviour
                         // Needs scene objects named "Generic_FootStep2" and "Generic_FootStep3"
                         // with AudioSources.
                         GameObject.Find("Generic_FootStep" + LastStepSound.ToString()).GetComponent<AudioSource>().Play();
-                        // 3 - 2 = 3 and 3 - 3 = 2 switch between the two sounds.
-                        LastStepSound = 3 - LastStepSound;
+                        // 5 - 2 = 3 and 5 - 3 = 2 switch between the two sounds.
+                        LastStepSound = 5 - LastStepSound;
                         LastStepTime = Time.time;
                     }
                 }

@@ -376,9 +376,11 @@ namespace StandIn
                     Magic.Call(mb, "Start");
                 }
 
-            foreach (var c in comps.ToArray())
-                if (c is MonoBehaviour mb && mb.started && mb.enableCalled && !mb.destroyed && mb._gameObject.IsLive)
-                    Magic.Call(mb, "Update");
+            // The event system updates before the other scripts, as the engine's default execution order (-1000) has it.
+            foreach (bool eventSystems in new[] { true, false })
+                foreach (var c in comps.ToArray())
+                    if (c is MonoBehaviour mb && mb is UnityEngine.EventSystems.EventSystem == eventSystems && mb.started && mb.enableCalled && !mb.destroyed && mb._gameObject.IsLive)
+                        Magic.Call(mb, "Update");
 
             Coroutines.Tick();
             RunInvokes();
@@ -398,10 +400,13 @@ namespace StandIn
 
         static void RunPendingLoads()
         {
-            if (pendingLoads.Count == 0) return;
-            var list = pendingLoads.ToArray();
-            pendingLoads.Clear();
-            foreach (var (name, mode) in list) LoadNow(name, mode);
+            // A load asked for by a loaded scene's Awake is done too, before the next frame's Start calls.
+            while (pendingLoads.Count > 0)
+            {
+                var list = pendingLoads.ToArray();
+                pendingLoads.Clear();
+                foreach (var (name, mode) in list) LoadNow(name, mode);
+            }
         }
 
         static void LoadNow(string name, LoadSceneMode mode)
