@@ -1,0 +1,523 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ScriptedEvents;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class BattleTests : EngineTest
+{
+	/// <summary>A generator whose every roll gives Random.value = roll.</summary>
+	class FixedRandom : System.Random
+	{
+		readonly int next;
+		public FixedRandom(float roll) { next = Mathf.RoundToInt(roll * 16777216f); }
+		public override int Next(int minValue, int maxValue) { return Mathf.Clamp(next, minValue, maxValue - 1); }
+	}
+
+	/// <summary>Loads the battle with a seeded random and runs its first frames (units have their HP).</summary>
+	static void Load()
+	{
+		UnityEngine.Random.State = new System.Random(7);
+		Scenes.RegisterAll();
+		SceneManager.LoadScene("WorldMap");
+		Frames(3);
+	}
+
+	/// <summary>
+	/// Two Cancel presses 0.2 s apart skip the intro; then the fastest unit takes its turn (Amreen's
+	/// starts with MovementPhase, an enemy's with AiDoMove).
+	/// </summary>
+	static void SkipIntro(string firstTurn = "MovementPhase")
+	{
+		Press("Cancel");
+		Seconds(0.2f);
+		Press("Cancel");
+		Assert.True(Until(() => State() == firstTurn));
+	}
+
+	static void Press(string button) { Engine.Press(button); Engine.Frame(); Frames(2); }
+
+	/// <summary>Pushes the stick one frame, then lets a step finish.</summary>
+	static void Stick(string axis, float value)
+	{
+		Engine.SetAxis(axis, value);
+		Engine.Frame();
+		Engine.SetAxis(axis, 0f);
+		Seconds(0.5f);
+	}
+
+	/// <summary>Runs frames until done (true) or until the game time runs out (false).</summary>
+	static bool Until(Func<bool> done, float seconds = 120f)
+	{
+		for (float t = 0f; t < seconds; t += Engine.FrameStep)
+		{
+			if (done()) return true;
+			Engine.Frame();
+		}
+		return done();
+	}
+
+	/// <summary>The battle's state, read as the host does.</summary>
+	static string State()
+	{
+		GameplayManager manager = UnityEngine.Object.FindObjectOfType<GameplayManager>();
+		if (!manager) return null;
+		object machine = typeof(GameplayManager).GetField("stateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+		object current = machine.GetType().GetField("currentState").GetValue(machine);
+		return current == null ? null : current.GetType().Name;
+	}
+
+	static Unit Get(string name) { return GameObject.Find(name).GetComponent<Unit>(); }
+
+	static (int, int) Where(string name) { MapTile tile = Get(name).Location; return (tile.x, tile.y); }
+
+	static void SetStat(string name, StatType type, float value)
+	{
+		Get(name).baseStats.RemoveAll(x => x.type == type);
+		Get(name).baseStats.Add(new StatModifier { type = type, value = value });
+	}
+
+	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+	/// <summary>Waits until a side's bubble shows its whole line, starting so, and waits for a click.</summary>
+	static bool Said(string side, string line)
+	{
+		return Until(() => Text(side + "SpeechText").StartsWith(line) && GameObject.Find(side + "ConfirmArrow").GetComponent<Animator>().GetBool("Visible"));
+	}
+
+	static bool Visible(string window) { return GameObject.Find(window).GetComponent<Animator>().GetBool("IsVisible"); }
+
+	static bool Playing(string sound) { return GameObject.Find(sound).GetComponent<AudioSource>().isPlaying; }
+
+	/// <summary>Submit three times: the command menu, its default command, its first target.</summary>
+	static void TakeDefault()
+	{
+		Press("Submit");
+		Press("Submit");
+		Press("Submit");
+	}
+
+	/// <summary>Waits for the next turn of a player's unit.</summary>
+	static bool NextTurn()
+	{
+		Until(() => State() == "NextTurn");
+		return Until(() => State() == "MovementPhase");
+	}
+
+	void NoExceptions() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
+
+	[Fact]
+	public void TheIntroTypesItsLinesWaitsForSubmitAndTwoQuickCancelsSkipToTheRound()
+	{
+		Load();
+		Assert.True(Until(() => Text("HeroSpeechText") == "Intro l"));
+		Assert.True(Said("Hero", "Intro line 1 (Amreen)"));
+		Seconds(3f);
+		Assert.True(Said("Hero", "Intro line 1 (Amreen)"));
+		Press("Submit");
+		Assert.True(Said("Hero", "Intro line 2 (Varun)"));
+		for (int line = 3; line <= 14; line++)
+		{
+			Press("Submit");
+			Assert.True(Said("Hero", "Intro line " + line + " ("));
+		}
+		Press("Submit");
+		Location walker = Get("Amreen").GetComponent<Location>();
+		Assert.True(Until(() => walker.IsMoving()));
+		Assert.True(Until(() => !walker.IsMoving()));
+		Assert.Equal(new Vector3(4f, 0f, 20f), walker.transform.position);
+
+		SkipIntro();
+		Assert.Equal((1, 20), Where("Amreen"));
+		Assert.Equal((2, 20), Where("Varun"));
+		Assert.Equal((3, 17), Where("Leela"));
+		Assert.Equal((2, 21), Where("Lhinn"));
+		Assert.Equal((3, 21), Where("Surion"));
+		Assert.DoesNotContain(Get("Paimon"), UnitManager.Instance.GetUnits());
+		Assert.True(Playing("Map_Music"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TurnsGoByAgilityTheCursorGlidesToEachUnitAndTheDeadDropOut()
+	{
+		Load();
+		SkipIntro();
+		Assert.Equal("Amreen", Text("HeroName"));
+		Get("Lhinn").CurrentHP = 0;
+		Press("Submit");
+		Stick("Vertical", -1f);
+		Press("Submit");
+		Press("Submit");
+
+		Cursor cursor = GameplayManager.Instance.Cursor;
+		Assert.True(Until(() => cursor.IsActivated() && cursor.Location.IsMoving()));
+		List<string> turns = new List<string>();
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.True(Until(() => State() == "MovementPhase"));
+			turns.Add(Text("HeroName"));
+			Assert.Equal(cursor.Location.location, Get(Text("HeroName")).Location);
+			TakeDefault();
+			Until(() => State() == "NextTurn");
+		}
+		turns.Sort();
+		Assert.Equal(new[] { "Leela", "Surion", "Varun" }, turns);
+		Assert.True(Until(() => State() == "AiDoMove"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheArrowsMoveTheUnitInsideItsRangeAndCancelWalksItBack()
+	{
+		Load();
+		SkipIntro();
+		Stick("Horizontal", -1f);
+		Assert.Equal((0, 20), Where("Amreen"));
+		Stick("Vertical", -1f);
+		Assert.Equal((0, 19), Where("Amreen"));
+		Stick("Vertical", -1f);
+		Assert.Equal((0, 19), Where("Amreen"));
+		Stick("Horizontal", 1f);
+		Assert.Equal((0, 19), Where("Amreen"));
+
+		Press("Cancel");
+		Assert.True(Until(() => State() == "CursorInspection"));
+		Assert.Equal((1, 20), Where("Amreen"));
+		Press("Cancel");
+		Assert.Equal("MovementPhase", State());
+		Press("Submit");
+		Assert.Equal("UnitCommandPhase", State());
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheCommandMenuSelectsWithTheArrowsAndSkipsMagicWithoutSpells()
+	{
+		Load();
+		SkipIntro();
+		Press("Submit");
+		Assert.Equal("UnitCommandPhase", State());
+		Assert.Equal("Attack", Text("CrossMenuDescription"));
+		Stick("Vertical", -1f);
+		Assert.Equal("Defend", Text("CrossMenuDescription"));
+		Stick("Horizontal", -1f);
+		Assert.Equal("Defend", Text("CrossMenuDescription"));
+		Assert.False(GameObject.Find("CrossMenuLeft").GetComponent<Button>().interactable);
+		Stick("Vertical", 1f);
+		Assert.Equal("Attack", Text("CrossMenuDescription"));
+		Press("Submit");
+		Assert.Equal("SelectTarget", State());
+		Assert.Equal("Urayuran Captain", Text("EnemyName"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AnAttackPlaysTheCombatSceneAndResolvesDamageCounterAndExperience()
+	{
+		Load();
+		SetStat("Amreen", StatType.CriticalChance, 0f);
+		SetStat("Urayuran Captain", StatType.CriticalChance, 0f);
+		SkipIntro();
+		TakeDefault();
+		Assert.True(Until(() => State() == "ShowCombatScape"));
+		Assert.True(Until(() => Text("EnemyHP") == "  6/ 12"));
+		Assert.True(Until(() => State() == "ResolveCombatRound"));
+		Assert.Equal(6f, Get("Urayuran Captain").CurrentHP);
+		Assert.Equal(12f, Get("Amreen").CurrentHP);
+		Assert.Equal(10, Get("Amreen").GetExperience());
+		Assert.Contains("Debug.Log: AttackHit! Urayuran Captain hits Amreen for 4 damage.", Log);
+		Assert.Equal("+10 XP", UnityEngine.Object.FindObjectOfType<XPIndicatorScript>().XPGainText.GetComponent<TMPro.TextMeshPro>().text);
+		Assert.True(NextTurn());
+		NoExceptions();
+	}
+
+	[Fact]
+	public void DefendIsTheClassActionOnTheUnitItselfWithoutTheCombatScene()
+	{
+		Load();
+		SkipIntro();
+		Press("Submit");
+		Stick("Vertical", -1f);
+		Press("Submit");
+		Assert.Equal("SelectTarget", State());
+		Press("Submit");
+		HashSet<string> states = new HashSet<string>();
+		Assert.True(Until(() => { states.Add(State()); return State() == "MovementPhase" && Text("HeroName") != "Amreen"; }));
+		Assert.DoesNotContain("ShowCombatScape", states);
+		Assert.Contains("Debug.Log: Nothing! Amreen defends Amreen for 0 damage.", Log);
+		Assert.Equal(16f, Get("Amreen").CurrentHP);
+		Assert.Equal(0, Get("Amreen").GetExperience());
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AnEnemyScoresWalksShowsItsIntentAndDefends()
+	{
+		Load();
+		SetStat("Urayuran Archer (1)", StatType.Agility, 500f);
+		SkipIntro("AiDoMove");
+		Assert.True(Until(() => State() == "AiShowIntent"));
+		Assert.Equal((6, 11), Where("Urayuran Archer (1)"));
+		Cursor cursor = GameplayManager.Instance.Cursor;
+		Assert.True(Until(() => cursor.IsActivated() && cursor.Location.location == Get("Urayuran Archer (1)").Location));
+		Assert.True(NextTurn());
+		Assert.Contains("Debug.Log: Nothing! Urayuran Archer defends Urayuran Archer for 0 damage.", Log);
+		Assert.Equal("Amreen", Text("HeroName"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheLandWindowAndUnitWindowsFollowTheCursorAndTheActiveUnit()
+	{
+		Load();
+		SkipIntro();
+		Assert.True(Visible("HeroWindow"));
+		Assert.Equal("Amreen", Text("HeroName"));
+		Press("Cancel");
+		Assert.True(Until(() => State() == "CursorInspection"));
+		Stick("Vertical", -1f);
+		Assert.True(Visible("EnemyWindow"));
+		Assert.Equal("Urayuran Captain", Text("EnemyName"));
+		Assert.Equal("Forest", Text("TerrainName"));
+		Assert.Equal("25%", Text("TerrainDamageValue"));
+		Stick("Horizontal", -1f);
+		Assert.False(Visible("EnemyWindow"));
+		Assert.False(Visible("HeroWindow"));
+		Stick("Vertical", 1f);
+		Assert.Equal("Grass", Text("TerrainName"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheEnemyLeadersFallBringsTheOutroThenTheVillage()
+	{
+		Load();
+		Get("Urayuran Captain").CurrentHP = 1f;
+		SkipIntro();
+		TakeDefault();
+		Assert.True(Until(() => State() == "CombatComplete"));
+		Assert.True(Playing("Generic_Victory"));
+		Assert.True(Said("Hero", "Outro line 1 (Amreen)"));
+		Press("Submit");
+		Assert.True(Said("Hero", "Outro line 2 (Amreen)"));
+		Press("Submit");
+		Assert.True(Until(() => Log.Contains("Scene loaded: VillageMap")));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ThePlayerLeadersFallBringsTheDefeatLinesThenTheBattleAgainWithKeptProgress()
+	{
+		Load();
+		Unit amreen = Get("Amreen");
+		amreen.level = 3;
+		amreen.GiveExperience(30);
+		amreen.CurrentHP = 1f;
+		SkipIntro();
+		TakeDefault();
+		Assert.True(Until(() => State() == "CombatComplete"));
+		Assert.True(Playing("Generic_Defeat"));
+		Assert.True(Said("Hero", "Defeat line 1 (Amreen)"));
+		Press("Submit");
+		Assert.True(Said("Ally", "Defeat line 3 (Paimon)"));
+		Press("Submit");
+		Assert.True(Said("Hero", "Second intro line 1 (Amreen)"));
+		Assert.Equal(2, Log.FindAll(line => line == "Scene loaded: WorldMap").Count);
+		amreen = Get("Amreen");
+		Assert.Equal((3, 30, 16f), (amreen.level, amreen.GetExperience(), amreen.CurrentHP));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void WithBothLeadersDownTheBattleIsLost()
+	{
+		Load();
+		SkipIntro();
+		Get("Urayuran Captain").Die();
+		Get("Amreen").CurrentHP = 0f;
+		Press("Submit");
+		Stick("Vertical", -1f);
+		Press("Submit");
+		Press("Submit");
+		Assert.True(Until(() => State() == "CombatComplete"));
+		Assert.True(Playing("Generic_Defeat"));
+		Assert.False(Playing("Generic_Victory"));
+	}
+
+	[Fact]
+	public void TheRollPicksCriticalDodgeOrHitAndTheDamageFollowsTheFormula()
+	{
+		new GameObject("DifficultyManager").AddComponent<DifficultyManager>();
+		TerrainType forest = Terrain("Forest", 2f, 0.25f);
+		Unit attacker = MakeUnit("Attacker", 0, Tile(0, 0, forest), attack: 10f);
+		Unit defender = MakeUnit("Defender", 1, Tile(1, 0, forest), hp: 20f, defense: 2f);
+		Frames(1);
+		AttackAction attack = Scenes.AttackAsset("Strike", 1f, 1f);
+		InitiateCombatRound round = new InitiateCombatRound(new StateMachine<GameState>());
+		(CombatSequence.Result, float) Roll(float roll)
+		{
+			UnityEngine.Random.State = new FixedRandom(roll);
+			CombatSequence.Action swing = round.CreateSequenceAttackAction(attacker, defender, attack);
+			return (swing.result, swing.potency);
+		}
+
+		attacker.baseStats.Add(new StatModifier { type = StatType.CriticalChance, value = 10f });
+		defender.baseStats.Add(new StatModifier { type = StatType.DodgeChance, value = 10f });
+		Assert.Equal((CombatSequence.Result.AttackHit, 6f), Roll(0.5f));          // (10 - 2) * 0.75
+		Assert.Equal((CombatSequence.Result.AttackCritical, 7f), Roll(0.95f));    // (12.5 - 2) * 0.75
+		Assert.Equal((CombatSequence.Result.AttackMiss, 0f), Roll(0.05f));
+
+		defender.GetClass().IsSurvivor = true;
+		defender.CurrentHP = 5f;
+		Assert.Equal(CombatSequence.Result.AttackMiss, Roll(0.25f).Item1);      // dodge tripled at a quarter HP
+		attacker.GetClass().IsScrapper = true;
+		attacker.CurrentHP = 2f;
+		Assert.Equal((CombatSequence.Result.AttackHit, 9f), Roll(0.5f));          // (15 - 2) * 0.75
+		attacker.GetClass().IsScrapper = false;
+		attacker.GetClass().IsAssassin = true;
+		Assert.Equal((CombatSequence.Result.AttackCritical, 9f), Roll(0.5f));     // (10 * 1.5 - 2) * 0.75
+
+		attacker.GetClass().IsAssassin = false;
+		defender.baseStats.Add(new StatModifier { type = StatType.Defense, value = 20f });
+		Assert.Equal((CombatSequence.Result.AttackHit, 1f), Roll(0.5f));
+		UnityEngine.Random.State = new System.Random();
+	}
+
+	[Fact]
+	public void ACounterNeedsTheAttackerInRangeAndADoubleAttackSwingsAgain()
+	{
+		Load();
+		SetStat("Leela", StatType.Agility, 500f);
+		SetStat("Amreen", StatType.DoubleAttackChance, 100f);
+		SetStat("Amreen", StatType.CriticalChance, 0f);
+		SetStat("Urayuran Captain", StatType.CriticalChance, 0f);
+		SkipIntro();
+		Assert.Equal("Leela", Text("HeroName"));
+		TakeDefault();
+		Assert.True(NextTurn());
+		List<string> swings = Log.FindAll(line => line.Contains(" hits "));
+		Assert.Equal(new[] { "Debug.Log: AttackHit! Leela hits Urayuran Soldier for 1 damage." }, swings);
+
+		Assert.Equal("Amreen", Text("HeroName"));
+		TakeDefault();
+		Assert.True(Until(() => State() == "ResolveCombatRound"));
+		swings = Log.FindAll(line => line.Contains(" hits ")).GetRange(1, 3);
+		Assert.Equal(new[]
+		{
+			"Debug.Log: AttackHit! Amreen hits Urayuran Captain for 6 damage.",
+			"Debug.Log: AttackHit! Urayuran Captain hits Amreen for 4 damage.",
+			"Debug.Log: AttackHit! Amreen hits Urayuran Captain for 6 damage.",
+		}, swings);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ExperienceForARoundIsClampedBetweenItsLimits()
+	{
+		Load();
+		SetStat("Leela", StatType.Agility, 500f);
+		SetStat("Urayuran Soldier (1)", StatType.DodgeChance, 100f);
+		Get("Urayuran Captain").level = 10;
+		Get("Urayuran Captain").CurrentHP = 6f;
+		SetStat("Amreen", StatType.CriticalChance, 0f);
+		SkipIntro();
+		TakeDefault();
+		Assert.True(NextTurn());
+		Assert.Contains("Debug.Log: AttackMiss! Leela hits Urayuran Soldier for 0 damage.", Log);
+		Assert.Equal(1, Get("Leela").GetExperience());
+		TakeDefault();
+		Assert.True(Until(() => State() == "ResolveCombatRound"));
+		Assert.Equal(40, Get("Amreen").GetExperience());                         // (10 + 20) * 1.9 = 57
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AnEnemyPicksTheAttackThatKills()
+	{
+		Load();
+		SetStat("Urayuran Soldier (1)", StatType.Agility, 500f);
+		SetStat("Urayuran Soldier (1)", StatType.Move, 3f);
+		SetStat("Surion", StatType.HP, 20f);
+		Get("Varun").CurrentHP = 3f;
+		Get("Surion").CurrentHP = 20f;
+		DifficultyManager.EnemyInsanityRate = 0f;
+		SkipIntro("AiDoMove");
+		Assert.True(Until(() => State() == "ResolveCombatRound"));
+		Assert.Equal(Get("Varun"), Get("Urayuran Soldier (1)").AI_LastAttackedTarget);
+		Assert.True(Get("Varun").Dead());
+		Assert.Equal((12f, 20f), (Get("Leela").CurrentHP, Get("Surion").CurrentHP));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ProgressKeepsThePlayersUnitsLevelExperienceAndBonusesAcrossARetry()
+	{
+		new GameObject("UnitManager").AddComponent<UnitManager>();
+		ProgressManager progress = new GameObject("ProgressManager").AddComponent<ProgressManager>();
+		TerrainType grass = Terrain("Grass", 1f);
+		Unit hero = MakeUnit("Hero", 0, Tile(0, 0, grass));
+		Unit foe = MakeUnit("Foe", 1, Tile(1, 0, grass));
+		hero.level = 3;
+		hero.GiveExperience(20);
+		hero.ModifyBonusStat(StatType.HP, 2f);
+		foe.level = 5;
+		Assert.False(progress.IsRestorable());
+		progress.SaveState();
+
+		UnityEngine.Object.Destroy(hero.gameObject);
+		UnityEngine.Object.Destroy(foe.gameObject);
+		Frames(1);
+		hero = MakeUnit("Hero", 0, Tile(0, 1, grass));
+		foe = MakeUnit("Foe", 1, Tile(1, 1, grass));
+		hero.GiveExperience(5);
+		Frames(1);
+		progress.RestoreState();
+		Assert.Equal((3, 25, 12f), (hero.level, hero.GetExperience(), hero.CurrentHP));
+		Assert.Equal(1, foe.level);
+		Assert.Equal(1, progress.GetRestoreCount());
+	}
+
+	/// <summary>A cutscene event that notes when it runs or is skipped.</summary>
+	class Noted : CutsceneEvent
+	{
+		readonly List<string> notes;
+		readonly string name;
+		public Noted(List<string> notes, string name) { this.notes = notes; this.name = name; }
+		public override void Execute() { notes.Add(name); }
+		public override void Skip() { notes.Add("skipped " + name); }
+	}
+
+	[Fact]
+	public void AScriptRunsItsEventsInOrderAndSkipsTheRestOnceSkipped()
+	{
+		List<string> notes = new List<string>();
+		ScriptedEvent script = new ScriptedEvent();
+		script.Add(new Noted(notes, "a"));
+		script.Add(new WaitEvent(1f));
+		script.Add(new Noted(notes, "b"));
+		script.Add(null);
+		script.Add(new WaitEvent(1f));
+		script.Add(new Noted(notes, "c"));
+
+		script.Tick();
+		Assert.Equal(new[] { "a" }, notes);
+		Seconds(0.5f);
+		script.Tick();
+		Assert.Equal(new[] { "a" }, notes);
+		Seconds(0.6f);
+		script.Tick();
+		Assert.Equal(new[] { "a", "b" }, notes);
+		script.Skip();
+		script.Tick();
+		Assert.True(script.IsActive());
+		Seconds(1.1f);
+		script.Tick();
+		Assert.Equal(new[] { "a", "b", "skipped c" }, notes);
+		Assert.False(script.IsActive());
+	}
+}
