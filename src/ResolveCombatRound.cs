@@ -83,7 +83,7 @@ public class ResolveCombatRound : GameState
 							+ UnitLevel.CalculateExpForHealing(attack.unit, attack.target, attack.potency);
 						break;
 					case CombatSequence.Result.RestoreManaMagic:
-						attack.target.CurrentMP += attack.potency;
+						attack.target.CurrentMP = Mathf.Clamp(attack.target.CurrentMP + attack.potency, 0, attack.target.GetStat(StatType.MP, true));
 						expEarned[attack.unit] =
 							(expEarned.ContainsKey(attack.unit) ? expEarned[attack.unit] : 0)
 							+ UnitLevel.CalculateExpForBuffDebuff(attack.unit, attack.target, attack.potency);

@@ -91,6 +91,7 @@ public static partial class Scenes
 			unit.IsLeader = unit.name == "Amreen" || unit.name == "Urayuran Captain";
 			barks.AllTheVoices.Add(unit._myVoice);
 		}
+		EquipBattleUnits();
 	}
 
 	/// <summary>
