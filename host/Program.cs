@@ -165,13 +165,13 @@ public static class Program
 	}
 
 	/// <summary>The state machine of the battle or the village, read as the editor's inspector would.</summary>
-	static string CurrentState()
+	public static string CurrentState()
 	{
 		MonoBehaviour owner = UnityEngine.Object.FindObjectOfType<GameplayManager>();
 		if (!owner) owner = UnityEngine.Object.FindObjectOfType<ExplorationManager>();
 		if (!owner) return null;
 		object machine = owner.GetType().GetField("stateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		object current = machine.GetType().GetField("currentState").GetValue(machine);
-		return current == null ? "-" : current.GetType().Name;
+		return current == null ? null : current.GetType().Name;
 	}
 }

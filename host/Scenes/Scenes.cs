@@ -2,6 +2,7 @@
 // inspector values and the animator data of their controllers). No art: sprites and clips stay empty.
 using System;
 using System.Reflection;
+using Cinemachine;
 using StandIn;
 using UnityEngine;
 
@@ -42,6 +43,28 @@ public static partial class Scenes
 		Animator animator = go.AddComponent<Animator>();
 		if (controller != null) animator.runtimeAnimatorController = controller;
 		return animator;
+	}
+
+	/// <summary>
+	/// The managers of a map scene, the battle's and the village's: localization and progress only
+	/// where none was kept from an earlier scene, then time, interface, units, map and camera.
+	/// </summary>
+	public static void MapSceneManagers()
+	{
+		if (!UnityEngine.Object.FindObjectOfType<LocalizationManager>())
+		{
+			LocalizationManager localization = Make("LocalizationManager").AddComponent<LocalizationManager>();
+			localization.LanguageFile = TitleScreenScript.Languages[PlayerPrefs.GetInt("LastLanguagePicked")];
+			localization.DebugKey = DebugKey;
+		}
+		if (!UnityEngine.Object.FindObjectOfType<ProgressManager>())
+			Make("ProgressManager").AddComponent<ProgressManager>();
+		Make("TimeManipulationManager").AddComponent<TimeManipulationManager>();
+		Make("UserInterfaceManager").AddComponent<UserInterfaceManager>();
+		Make("UnitManager").AddComponent<UnitManager>();
+		Make("MapManager").AddComponent<MapManager>();
+		CinemachineVirtualCamera camera = Make("VirtualTrackingCamera").AddComponent<CinemachineVirtualCamera>();
+		Make("CameraManager").AddComponent<CameraManager>().virtualTrackingCamera = camera;
 	}
 
 	/// <summary>

@@ -40,21 +40,8 @@ public static partial class Scenes
 
 	public static void VillageMap()
 	{
-		if (!Object.FindObjectOfType<LocalizationManager>())
-		{
-			LocalizationManager localization = Make("LocalizationManager").AddComponent<LocalizationManager>();
-			localization.LanguageFile = TitleScreenScript.Languages[PlayerPrefs.GetInt("LastLanguagePicked")];
-			localization.DebugKey = DebugKey;
-		}
-		if (!Object.FindObjectOfType<ProgressManager>())
-			Make("ProgressManager").AddComponent<ProgressManager>();
-		Make("TimeManipulationManager").AddComponent<TimeManipulationManager>();
-		Make("UserInterfaceManager").AddComponent<UserInterfaceManager>();
+		MapSceneManagers();
 		Make("TriggerManager").AddComponent<TriggerManager>();
-		Make("UnitManager").AddComponent<UnitManager>();
-		Make("MapManager").AddComponent<MapManager>();
-		CinemachineVirtualCamera camera = Make("VirtualTrackingCamera").AddComponent<CinemachineVirtualCamera>();
-		Make("CameraManager").AddComponent<CameraManager>().virtualTrackingCamera = camera;
 		GameObject fade = Make("FadeCanvas");
 		fade.AddComponent<Canvas>();
 		fade.AddComponent<CanvasGroup>().alpha = 0f;

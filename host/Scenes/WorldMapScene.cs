@@ -13,22 +13,9 @@ public static partial class Scenes
 
 	public static void WorldMap()
 	{
-		if (!Object.FindObjectOfType<LocalizationManager>())
-		{
-			LocalizationManager localization = Make("LocalizationManager").AddComponent<LocalizationManager>();
-			localization.LanguageFile = TitleScreenScript.Languages[PlayerPrefs.GetInt("LastLanguagePicked")];
-			localization.DebugKey = DebugKey;
-		}
-		if (!Object.FindObjectOfType<ProgressManager>())
-			Make("ProgressManager").AddComponent<ProgressManager>();
+		MapSceneManagers();
 		Make("DifficultyManager").AddComponent<DifficultyManager>();
-		Make("TimeManipulationManager").AddComponent<TimeManipulationManager>();
-		Make("UserInterfaceManager").AddComponent<UserInterfaceManager>();
-		Make("UnitManager").AddComponent<UnitManager>();
-		Make("MapManager").AddComponent<MapManager>();
 		Make("VFXPoolManager").AddComponent<VFXPoolManager>().ExplosionObjects = new List<GameObject>();
-		CinemachineVirtualCamera camera = Make("VirtualTrackingCamera").AddComponent<CinemachineVirtualCamera>();
-		Make("CameraManager").AddComponent<CameraManager>().virtualTrackingCamera = camera;
 		BattleGameplayManager();
 
 		GameObject fade = Make("FadeCanvas");

@@ -36,35 +36,6 @@ public class AbilityTests : EngineTest
 		Assert.Equal(first, Text("HeroName"));
 	}
 
-	static void Press(string button) { Engine.Press(button); Frames(3); }
-
-	static void Stick(string axis, float value)
-	{
-		Engine.SetAxis(axis, value);
-		Engine.Frame();
-		Engine.SetAxis(axis, 0f);
-		Seconds(0.5f);
-	}
-
-	static bool Until(Func<bool> done, float seconds = 120f)
-	{
-		for (float t = 0f; t < seconds && !done(); t += Engine.FrameStep) Engine.Frame();
-		return done();
-	}
-
-	/// <summary>The battle's state, read as the host does.</summary>
-	static string State()
-	{
-		GameplayManager manager = UnityEngine.Object.FindObjectOfType<GameplayManager>();
-		object machine = typeof(GameplayManager).GetField("stateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
-		object current = machine.GetType().GetField("currentState").GetValue(machine);
-		return current == null ? null : current.GetType().Name;
-	}
-
-	static Unit Get(string name) { return GameObject.Find(name).GetComponent<Unit>(); }
-
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-
 	static bool Enabled(string button) { return GameObject.Find(button).GetComponent<Button>().interactable; }
 
 	/// <summary>From the move phase: the command menu, then its Magic (left) or Item (right) entry.</summary>
@@ -290,7 +261,7 @@ public class AbilityTests : EngineTest
 		{
 			new GameObject("MapManager").AddComponent<MapManager>();
 			new GameObject("UnitManager").AddComponent<UnitManager>();
-			TerrainType field = Terrain("Field", 1f);
+			TerrainType field = Scenes.TerrainAsset("Field", 0f, 1f);
 			MapTile[] line = Enumerable.Range(0, 5).Select(x => Tile(x, 0, field)).ToArray();
 			hero = MakeUnit("Hero", 0, line[0]);
 			ally = MakeUnit("Ally", 0, line[1]);
@@ -326,7 +297,7 @@ public class AbilityTests : EngineTest
 	[Fact]
 	public void BuffsTickOnTheUnitsOwnCopyAndRunOut()
 	{
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Terrain("Field", 1f)), hp: 10f, attack: 5f);
+		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)), hp: 10f, attack: 5f);
 		unit.CurrentHP = 10f;
 		BuffDebuff poison = Effect(BuffDebuff.BuffType.Damage, 3f, 2);
 		unit.AddBuffOrDebuff(poison);
@@ -352,7 +323,7 @@ public class AbilityTests : EngineTest
 	[Fact]
 	public void SleepAndParalysisStopTheTurnAndSilenceStopsSpells()
 	{
-		MapTile tile = Tile(0, 0, Terrain("Field", 1f));
+		MapTile tile = Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f));
 		Unit sleeper = MakeUnit("Sleeper", 0, tile), stiff = MakeUnit("Stiff", 0, tile), lucky = MakeUnit("Lucky", 0, tile), mute = MakeUnit("Mute", 0, tile);
 		sleeper.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Sleep, 0f, 1));
 		// Paralysis blocks when a roll of 0..99 is not above the potency.
@@ -374,7 +345,7 @@ public class AbilityTests : EngineTest
 	[Fact]
 	public void LevelsNeedAHundredXPAndUnlockTheirSpells()
 	{
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Terrain("Field", 1f)));
+		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)));
 		SpellAction fire = Spell(UnitAction.TargetFilter.Enemies, 0), flare = Spell(UnitAction.TargetFilter.Enemies, 1);
 		fire.displayName = "Fire";
 		flare.displayName = "Flare";
@@ -425,7 +396,7 @@ public class AbilityTests : EngineTest
 					},
 				},
 			};
-			unit = MakeUnit("Tester", 0, Tile(0, 0, Terrain("Field", 1f)));
+			unit = MakeUnit("Tester", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)));
 		});
 		BarksManager manager = BarksManager.Instance;
 
@@ -444,7 +415,7 @@ public class AbilityTests : EngineTest
 	{
 		Engine.Build(Scenes.Interface);
 		StatusWindow status = UnityEngine.Object.FindObjectOfType<StatusWindow>();
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Terrain("Field", 1f)), attack: 5f, defense: 1f);
+		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)), attack: 5f, defense: 1f);
 		unit.unitClass.classSpecials = "Specials";
 		unit.ModifyBonusStat(StatType.Attack, 1f);
 		Weapon sword = ScriptableObject.CreateInstance<Weapon>();

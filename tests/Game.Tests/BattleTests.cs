@@ -39,40 +39,6 @@ public class BattleTests : EngineTest
 		Assert.True(Until(() => State() == firstTurn));
 	}
 
-	static void Press(string button) { Engine.Press(button); Engine.Frame(); Frames(2); }
-
-	/// <summary>Pushes the stick one frame, then lets a step finish.</summary>
-	static void Stick(string axis, float value)
-	{
-		Engine.SetAxis(axis, value);
-		Engine.Frame();
-		Engine.SetAxis(axis, 0f);
-		Seconds(0.5f);
-	}
-
-	/// <summary>Runs frames until done (true) or until the game time runs out (false).</summary>
-	static bool Until(Func<bool> done, float seconds = 120f)
-	{
-		for (float t = 0f; t < seconds; t += Engine.FrameStep)
-		{
-			if (done()) return true;
-			Engine.Frame();
-		}
-		return done();
-	}
-
-	/// <summary>The battle's state, read as the host does.</summary>
-	static string State()
-	{
-		GameplayManager manager = UnityEngine.Object.FindObjectOfType<GameplayManager>();
-		if (!manager) return null;
-		object machine = typeof(GameplayManager).GetField("stateMachine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
-		object current = machine.GetType().GetField("currentState").GetValue(machine);
-		return current == null ? null : current.GetType().Name;
-	}
-
-	static Unit Get(string name) { return GameObject.Find(name).GetComponent<Unit>(); }
-
 	static (int, int) Where(string name) { MapTile tile = Get(name).Location; return (tile.x, tile.y); }
 
 	static void SetStat(string name, StatType type, float value)
@@ -80,8 +46,6 @@ public class BattleTests : EngineTest
 		Get(name).baseStats.RemoveAll(x => x.type == type);
 		Get(name).baseStats.Add(new StatModifier { type = type, value = value });
 	}
-
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 
 	/// <summary>Waits until a side's bubble shows its whole line, starting so, and waits for a click.</summary>
 	static bool Said(string side, string line)
@@ -353,7 +317,7 @@ public class BattleTests : EngineTest
 	public void TheRollPicksCriticalDodgeOrHitAndTheDamageFollowsTheFormula()
 	{
 		new GameObject("DifficultyManager").AddComponent<DifficultyManager>();
-		TerrainType forest = Terrain("Forest", 2f, 0.25f);
+		TerrainType forest = Scenes.TerrainAsset("Forest", 0.25f, 2f);
 		Unit attacker = MakeUnit("Attacker", 0, Tile(0, 0, forest), attack: 10f);
 		Unit defender = MakeUnit("Defender", 1, Tile(1, 0, forest), hp: 20f, defense: 2f);
 		Frames(1);
@@ -459,7 +423,7 @@ public class BattleTests : EngineTest
 	{
 		new GameObject("UnitManager").AddComponent<UnitManager>();
 		ProgressManager progress = new GameObject("ProgressManager").AddComponent<ProgressManager>();
-		TerrainType grass = Terrain("Grass", 1f);
+		TerrainType grass = Scenes.TerrainAsset("Grass", 0f, 1f);
 		Unit hero = MakeUnit("Hero", 0, Tile(0, 0, grass));
 		Unit foe = MakeUnit("Foe", 1, Tile(1, 0, grass));
 		hero.level = 3;

@@ -26,7 +26,7 @@ public class InterfaceTests : EngineTest
 		});
 		SceneManager.LoadScene("Battle");
 		Frames(2);
-		MapTile tile = Tile(0, 0, Terrain("Field", 1f));
+		MapTile tile = Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f));
 		Unit hero = MakeUnit("Hero", 0, tile), foe = MakeUnit("Foe", 1, tile), other = MakeUnit("Other", 2, tile);
 
 		UnitWindow.Show(hero);

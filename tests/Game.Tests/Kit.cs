@@ -28,17 +28,36 @@ public abstract class EngineTest
 		Frames(Mathf.CeilToInt(seconds / Engine.FrameStep));
 	}
 
-	protected static TerrainType Terrain(string name, float cost, float landEffect = 0f)
+	/// <summary>Presses a button for one frame, then lets the game run some more frames.</summary>
+	protected static void Press(string button, int settle = 2)
 	{
-		TerrainType terrain = ScriptableObject.CreateInstance<TerrainType>();
-		terrain.name = name;
-		terrain.DisplayName = name;
-		terrain.landEffect = landEffect;
-		terrain.movementCost = new List<TerrainType.MovementCost>();
-		foreach (UnitType type in System.Enum.GetValues(typeof(UnitType)))
-			terrain.movementCost.Add(new TerrainType.MovementCost { unit = type, cost = cost });
-		return terrain;
+		Engine.Press(button);
+		Engine.Frame();
+		Frames(settle);
 	}
+
+	/// <summary>Pushes the stick for one frame, then lets a step finish.</summary>
+	protected static void Stick(string axis, float value, float settle = 0.5f)
+	{
+		Engine.SetAxis(axis, value);
+		Engine.Frame();
+		Engine.SetAxis(axis, 0f);
+		Seconds(settle);
+	}
+
+	/// <summary>Runs frames until done (true) or until the game time runs out (false).</summary>
+	protected static bool Until(System.Func<bool> done, float seconds = 120f)
+	{
+		for (float t = 0f; t < seconds && !done(); t += Engine.FrameStep) Engine.Frame();
+		return done();
+	}
+
+	/// <summary>The battle's or the village's state, read as the host does.</summary>
+	protected static string State() { return Program.CurrentState(); }
+
+	protected static Unit Get(string name) { return GameObject.Find(name).GetComponent<Unit>(); }
+
+	protected static string Text(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 
 	protected static MapTile Tile(int x, int y, TerrainType terrain)
 	{

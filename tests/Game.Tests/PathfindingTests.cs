@@ -14,7 +14,7 @@ public class PathfindingTests : EngineTest
 		{
 			new GameObject("MapManager").AddComponent<MapManager>();
 			new GameObject("UnitManager").AddComponent<UnitManager>();
-			TerrainType plains = Terrain("Plains", 1f), forest = Terrain("Forest", 2f), wall = Terrain("Wall", 255f);
+			TerrainType plains = Scenes.TerrainAsset("Plains", 0f, 1f), forest = Scenes.TerrainAsset("Forest", 0f, 2f), wall = Scenes.TerrainAsset("Wall", 0f, 255f);
 			var tiles = new Dictionary<(int, int), MapTile>();
 			for (int x = 0; x < 5; x++)
 				for (int y = 0; y < 3; y++)

@@ -17,38 +17,36 @@ public class TitleTests : EngineTest
 		Frames(2);
 	}
 
-	static void Press(string button) { Engine.Press(button); Engine.Frame(); Frames(10); }
+	static void Press(string button) { Press(button, 10); }
 
-	static void Stick(string axis, float value) { Engine.SetAxis(axis, value); Engine.Frame(); Engine.SetAxis(axis, 0f); Frames(10); }
-
-	static string TextOf(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+	static void Stick(string axis, float value) { Stick(axis, value, 0.34f); }
 
 	[Fact]
 	public void ChoicesAreMadeWithTheSpinnersSavedAndTheBattleLoads()
 	{
 		Start("TitleScreen");
 		TitleScreenScript title = Object.FindObjectOfType<TitleScreenScript>();
-		Assert.Equal("Press Submit", TextOf("Label"));
+		Assert.Equal("Press Submit", Text("Label"));
 
 		Press("Submit");
 		Stick("Vertical", -1f);
 		Assert.Equal(1, title.SelectedLanguage);
-		Assert.Equal("言語を選んでください", TextOf("Label"));
-		Assert.Equal("日本語", TextOf("LanguageSelected"));
+		Assert.Equal("言語を選んでください", Text("Label"));
+		Assert.Equal("日本語", Text("LanguageSelected"));
 
 		Press("Submit");
 		Stick("Horizontal", -1f);
 		Assert.Equal(3, title.SelectedDifficulty);
-		Assert.Equal("とてもむずかしい", TextOf("DifficultySelected"));
+		Assert.Equal("とてもむずかしい", Text("DifficultySelected"));
 		Press("Cancel");
-		Assert.Equal("言語を選んでください", TextOf("Label"));
+		Assert.Equal("言語を選んでください", Text("Label"));
 		Press("Submit");
 		Press("Submit");
 		Stick("Vertical", 1f);
 		Press("Submit");
 		Press("Submit");
 		Press("Submit");
-		Assert.Equal(string.Empty, TextOf("Label"));
+		Assert.Equal(string.Empty, Text("Label"));
 		Assert.Equal("地形効果", LocalizationManager.instance.GetLocalizedValue("LandEffect_Field"));
 
 		Seconds(3.2f);

@@ -29,16 +29,9 @@ public class VillageTests : EngineTest
 		Seconds(1.5f);
 	}
 
-	static void Press(string button) { Engine.Press(button); Engine.Frame(); }
+	static void Press(string button) { Press(button, 0); }
 
-	/// <summary>Pushes the stick one frame, then lets a step finish.</summary>
-	static void Stick(string axis, float value)
-	{
-		Engine.SetAxis(axis, value);
-		Engine.Frame();
-		Engine.SetAxis(axis, 0f);
-		Seconds(0.4f);
-	}
+	static void Stick(string axis, float value) { Stick(axis, value, 0.4f); }
 
 	static Unit Villager(string name) { return UnitManager.Instance.GetUnitByName(name); }
 
@@ -283,7 +276,7 @@ public class VillageTests : EngineTest
 		{
 			new GameObject("MapManager").AddComponent<MapManager>();
 			new GameObject("UnitManager").AddComponent<UnitManager>();
-			TerrainType grass = Terrain("Grass", 1f);
+			TerrainType grass = Scenes.TerrainAsset("Grass", 0f, 1f);
 			var corridor = new List<MapTile>();
 			for (int x = 0; x < 5; x++)
 				corridor.Add(Tile(x, 0, grass));
