@@ -69,14 +69,11 @@ public static partial class Scenes
 			BattleUnit("Urayuran Archer (7)", 1, tiles[2, 6], archer, bow, 10, 0, 6, 1, 3, 0),
 			BattleUnit("Urayuran Archer (1)", 1, tiles[6, 8], archer, bow, 10, 0, 6, 1, 3, 3),
 		};
-		BarksManager barks = Make("BarksManager").AddComponent<BarksManager>();
-		barks.AllTheVoices = new List<UnitVoice>();
-		barks.ListOfAllBarks = new List<IndividualBark>();
+		Make("BarksManager").AddComponent<BarksManager>().ListOfAllBarks = new List<IndividualBark>();
 		foreach (Unit unit in units)
 		{
 			unit.IsPlayerControlled = unit.team == Unit.Team.Player;
 			unit.IsLeader = unit.name == "Amreen" || unit.name == "Urayuran Captain";
-			barks.AllTheVoices.Add(unit._myVoice);
 		}
 		EquipBattleUnits();
 	}
