@@ -22,11 +22,11 @@ public static partial class Scenes
 		foreach (string name in new[] { "TitleBox", "AnimatedTitleScreen", "BlackOverlay", "Credits" })
 			Animate(Make(name));
 
-		Spinner("LanguageSpinner", "Language", "ChangeLanguage", false);
-		Spinner("DifficultySpinner", "Difficulty", "ChangeDifficulty", true);
-		Spinner("TextSpeedSpinner", "TextSpeed", "ChangeTextSpeed", false);
-		Spinner("AutoSkipSpinner", "AutoSkip", "ChangeAutoSkip", false);
-		Spinner("GameSpeedSpinner", "GameSpeed", "ChangeGameSpeed", false);
+		Spinner<SwapperScript>("LanguageSpinner", "ChangeLanguage", false);
+		Spinner<DifficultySwapperScript>("DifficultySpinner", "ChangeDifficulty", true);
+		Spinner<TextSpeedSwapperScript>("TextSpeedSpinner", "ChangeTextSpeed", false);
+		Spinner<SwapperScript>("AutoSkipSpinner", "ChangeAutoSkip", false);
+		Spinner<SwapperScript>("GameSpeedSpinner", "ChangeGameSpeed", false);
 
 		GameObject link = Make("URLButton");
 		link.AddComponent<BoxCollider>();
@@ -38,23 +38,23 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A spinner: while Prev or Next is set its controller plays a state whose event calls the
-	/// parent swapper's handler with -1 or +1; three child swappers show the choices around the
-	/// selected one.
+	/// parent swapper's handler with -1 or +1; three child swappers of the same kind show the
+	/// choices around the selected one.
 	/// </summary>
-	static void Spinner(string name, string option, string handler, bool withDescription)
+	static void Spinner<T>(string name, string handler, bool withDescription) where T : MonoBehaviour
 	{
 		GameObject spinner = Make(name);
 		Animate(spinner, new RuntimeAnimatorController()
 			.AddState("Idle")
 			.AddState("Prev", 0.25f, "Idle").AddTransition("Prev", "Prev").AddEvent("Prev", 0f, handler, -1)
 			.AddState("Next", 0.25f, "Idle").AddTransition("Next", "Next").AddEvent("Next", 0f, handler, 1));
-		spinner.AddComponent<SwapperScript>().Parent = true;
+		Set(spinner.AddComponent<T>(), "Parent", true);
 		string[] names = { "Previous", "Selected", "Next" };
 		for (int offset = -1; offset <= 1; offset++)
 		{
 			GameObject choice = Make(name.Replace("Spinner", "") + names[offset + 1], spinner);
 			choice.AddComponent<Text>();
-			choice.AddComponent<SwapperScript>().Offset = offset;
+			Set(choice.AddComponent<T>(), "Offset", offset);
 			if (withDescription)
 				Make(choice.name + "Description", choice).AddComponent<TextMeshProUGUI>();
 		}
