@@ -68,6 +68,24 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// A map's grid of tiles tagged Terrain, one unit apart, [0,0] at the bottom left (world z is y).
+	/// </summary>
+	public static MapTile[,] TileGrid(int width, int height, Func<int, int, TerrainType> terrainAt)
+	{
+		GameObject map = Make("Map");
+		MapTile[,] tiles = new MapTile[width, height];
+		for (int x = 0; x < width; x++)
+			for (int y = 0; y < height; y++)
+			{
+				GameObject go = Make("Tile " + x + "," + y, map, "Terrain");
+				go.transform.position = new Vector3(x, 0f, y);
+				tiles[x, y] = go.AddComponent<MapTile>();
+				tiles[x, y].type = terrainAt(x, y);
+			}
+		return tiles;
+	}
+
+	/// <summary>
 	/// A unit's animator: its walk states follow the Face* triggers, Front facing down the map.
 	/// </summary>
 	public static Animator WalkingAnimator(GameObject go)

@@ -96,17 +96,7 @@ public static partial class Scenes
 			for (int x = block[0]; x <= block[2]; x++)
 				for (int y = block[1]; y <= block[3]; y++)
 					kind[x, y] = block[4];
-		GameObject map = Make("Map");
-		MapTile[,] tiles = new MapTile[VillageWidth, VillageHeight];
-		for (int x = 0; x < VillageWidth; x++)
-			for (int y = 0; y < VillageHeight; y++)
-			{
-				GameObject go = Make("Tile " + x + "," + y, map, "Terrain");
-				go.transform.position = new Vector3(x, 0f, y);
-				tiles[x, y] = go.AddComponent<MapTile>();
-				tiles[x, y].type = kinds[kind[x, y]];
-			}
-		return tiles;
+		return TileGrid(VillageWidth, VillageHeight, (x, y) => kinds[kind[x, y]]);
 	}
 
 	/// <summary>A unit of the player's side, with a small collider that the triggers see.</summary>

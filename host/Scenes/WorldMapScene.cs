@@ -37,16 +37,7 @@ public static partial class Scenes
 			TerrainAsset("Water", 0f, 255f, 255f, 255f, 1f, 255f),
 		};
 		Make("GameDataManager").AddComponent<GameDataManager>().moveCostData = MoveCostTable(grounds);
-		GameObject map = Make("Map");
-		MapTile[,] tiles = new MapTile[BattleWidth, BattleHeight];
-		for (int x = 0; x < BattleWidth; x++)
-			for (int y = 0; y < BattleHeight; y++)
-			{
-				GameObject go = Make("Tile " + x + "," + y, map, "Terrain");
-				go.transform.position = new Vector3(x, 0f, y);
-				tiles[x, y] = go.AddComponent<MapTile>();
-				tiles[x, y].type = grounds[BattleGround(x, y)];
-			}
+		MapTile[,] tiles = TileGrid(BattleWidth, BattleHeight, (x, y) => grounds[BattleGround(x, y)]);
 
 		DefendAction defend = DefendAsset("Defend");
 		AttackAction melee = AttackAsset("MeleeAttack", 1f, 1f), bow = AttackAsset("BowAttack", 1f, 2f);
