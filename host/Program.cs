@@ -22,8 +22,11 @@ public static class Program
 		{ "submit", "Submit" }, { "cancel", "Cancel" },
 	};
 
-	/// <summary>Frames a text must stay unchanged to count as shown whole.</summary>
-	const int SettleFrames = 10;
+	/// <summary>
+	/// Frames a text must stay unchanged to count as shown whole: longer than a level-up text's
+	/// pause at each line break (0.42 s).
+	/// </summary>
+	const int SettleFrames = 15;
 	static readonly Dictionary<Component, (string text, int frame)> pendingTexts = new Dictionary<Component, (string, int)>();
 	static readonly Dictionary<Component, string> shownTexts = new Dictionary<Component, string>();
 	static int frame;
@@ -35,6 +38,8 @@ public static class Program
 		string scene = args.Length > 0 ? args[0] : "TitleScreen";
 		Engine.PrefsPath = Path.Combine(Directory.GetCurrentDirectory(), "player.prefs");
 		Engine.TextSet += OnTextSet;
+		Engine.SoundPlayed += (source, volume) => Engine.Output("Sound: " + source.name + " at volume " + volume.ToString("0.##", CultureInfo.InvariantCulture));
+		Engine.ActiveSet += (go, shown) => Engine.Output((shown ? "Shown: " : "Hidden: ") + go.name);
 		Scenes.RegisterAll();
 		SceneManager.LoadScene(scene);
 		Frame();

@@ -39,7 +39,7 @@ public static partial class Scenes
 		GameObject events = Make("EventSystem");
 		events.AddComponent<EventSystem>();
 		events.AddComponent<DisableMouseDeselect>();
-		Make("Interface_ChangeSelection", null, "Audio").AddComponent<AudioSource>();
+		BattleSound(Make("Interface_ChangeSelection", null, "Audio"));
 		InterfaceXPIndicator();
 	}
 
@@ -124,7 +124,7 @@ public static partial class Scenes
 	{
 		GameObject portrait = Make(side + "PortraitBackground", canvas);
 		Animate(portrait);
-		portrait.AddComponent<AudioSource>();
+		BattleSound(portrait, PlayerVolumeHandler.AudioSourceVolumeType.Voice);
 		GameObject controller = Make(side + "SpeechBubbleController", canvas);
 		Animate(controller);
 		GameObject bubble = Make(side + "SpeechBubble", controller);

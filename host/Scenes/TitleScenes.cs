@@ -38,8 +38,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A spinner: while Prev or Next is set its controller plays a state whose event calls the
-	/// parent swapper's handler with -1 or +1; three child swappers of the same kind show the
-	/// choices around the selected one.
+	/// parent swapper's handler with -1 or +1 (Show: with 0, to label the current choice); three
+	/// child swappers of the same kind show the choices around the selected one.
 	/// </summary>
 	static void Spinner<T>(string name, string handler, bool withDescription) where T : MonoBehaviour
 	{
@@ -47,7 +47,8 @@ public static partial class Scenes
 		Animate(spinner, new RuntimeAnimatorController()
 			.AddState("Idle")
 			.AddState("Prev", 0.25f, "Idle").AddTransition("Prev", "Prev").AddEvent("Prev", 0f, handler, -1)
-			.AddState("Next", 0.25f, "Idle").AddTransition("Next", "Next").AddEvent("Next", 0f, handler, 1));
+			.AddState("Next", 0.25f, "Idle").AddTransition("Next", "Next").AddEvent("Next", 0f, handler, 1)
+			.AddState("Show", 0.25f, "Idle").AddTransition("Show", "Show").AddEvent("Show", 0f, handler, 0));
 		Set(spinner.AddComponent<T>(), "Parent", true);
 		string[] names = { "Previous", "Selected", "Next" };
 		for (int offset = -1; offset <= 1; offset++)
@@ -81,6 +82,9 @@ public static partial class Scenes
 		{
 			string channel = channels[i];
 			System.Action click = clicks[i], slide = slides[i];
+			GameObject label = Make(channel + "Label", sliders);
+			label.AddComponent<Text>();
+			label.AddComponent<LocalizedText>().key = channel;
 			GameObject mute = Make("Mute" + channel + "Button", sliders);
 			Toggle toggle = mute.AddComponent<Toggle>();
 			toggle.isOn = false;

@@ -47,7 +47,7 @@ public static partial class Scenes
 		fade.AddComponent<CanvasGroup>().alpha = 0f;
 		fade.AddComponent<Fade>();
 		foreach (string sound in new[] { "Generic_FootStep2", "Generic_FootStep3", "Generic_Door" })
-			Make(sound).AddComponent<AudioSource>().clip = new AudioClip();
+			BattleSound(Make(sound));
 
 		// The battle's classes, and its units' HP, so the windows show the same.
 		MapTile[,] tiles = VillageTiles();

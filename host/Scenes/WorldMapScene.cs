@@ -97,11 +97,16 @@ public static partial class Scenes
 		gameplay.commandCancelled = BattleSound(go);
 	}
 
-	/// <summary>An audio source with an (empty) clip of its object's name.</summary>
-	static AudioSource BattleSound(GameObject go)
+	/// <summary>
+	/// An audio source with an (empty) clip of its object's name, played at its channel's volume.
+	/// </summary>
+	static AudioSource BattleSound(GameObject go, PlayerVolumeHandler.AudioSourceVolumeType channel = PlayerVolumeHandler.AudioSourceVolumeType.Sound)
 	{
 		AudioSource source = go.AddComponent<AudioSource>();
 		source.clip = new AudioClip { name = go.name };
+		PlayerVolumeHandler volume = go.AddComponent<PlayerVolumeHandler>();
+		volume.AudioSourceIsType = channel;
+		volume.AudioSourceAffected = source;
 		return source;
 	}
 
@@ -109,8 +114,7 @@ public static partial class Scenes
 	static GameObject BattleMusic(string name)
 	{
 		GameObject go = Make(name);
-		BattleSound(go);
-		go.AddComponent<PlayerVolumeHandler>().AudioSourceIsType = PlayerVolumeHandler.AudioSourceVolumeType.Music;
+		BattleSound(go, PlayerVolumeHandler.AudioSourceVolumeType.Music);
 		go.AddComponent<MusicController>();
 		return go;
 	}
@@ -139,8 +143,7 @@ public static partial class Scenes
 		control.EmptyEnemyController = new AnimatorOverrideController();
 
 		GameObject sequence = Make("CombatSequence", scape, "CombatScape");
-		control.CombatSequenceMusic = sequence.AddComponent<AudioSource>();
-		sequence.AddComponent<PlayerVolumeHandler>().AudioSourceIsType = PlayerVolumeHandler.AudioSourceVolumeType.Music;
+		control.CombatSequenceMusic = BattleSound(sequence, PlayerVolumeHandler.AudioSourceVolumeType.Music);
 		foreach (string name in new[] { "ImageScape", "GroundTile", "AllyGroundTile" })
 			Make(name, scape, "CombatScape").AddComponent<SpriteRenderer>();
 		foreach (string side in new[] { "Hero", "Enemy", "Ally" })

@@ -24,6 +24,19 @@ namespace StandIn
 
         public static void OnTextSet(Component c, string text) => TextSet?.Invoke(c, text);
 
+        /// <summary>Raised when a sound starts (AudioSource.Play or PlayOneShot with a clip), with the volume it plays at.</summary>
+        public static event Action<Component, float> SoundPlayed;
+
+        public static void OnSoundPlayed(Component c, float volume) => SoundPlayed?.Invoke(c, volume);
+
+        /// <summary>Raised when a script shows or hides an object (SetActive outside a scene build).</summary>
+        public static event Action<GameObject, bool> ActiveSet;
+
+        public static void OnActiveSet(GameObject go, bool value)
+        {
+            if (!World.Building) ActiveSet?.Invoke(go, value);
+        }
+
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
 
@@ -91,6 +104,7 @@ namespace StandIn
         internal static readonly List<(string name, LoadSceneMode mode)> pendingLoads = new List<(string, LoadSceneMode)>();
 
         static int deferDepth;
+        internal static bool Building => deferDepth > 0;
         static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
         static readonly List<Object> pendingDestroy = new List<Object>();
 

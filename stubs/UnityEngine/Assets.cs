@@ -1,6 +1,7 @@
 // Stand-in for the engine's assets, audio and renderers (AudioSource, AudioClip, Sprite, renderers, Material,
 // Texture2D, TextAsset, Gizmos, QualitySettings). Not the engine itself: state only; nothing is drawn or played.
 using System.Collections.Generic;
+using StandIn;
 
 namespace UnityEngine
 {
@@ -42,6 +43,7 @@ namespace UnityEngine
             _paused = false;
             _playing = clip != null;
             _resumedAt = Time.time;
+            if (_playing) Engine.OnSoundPlayed(this, volume);
         }
 
         public void Stop()
@@ -71,10 +73,12 @@ namespace UnityEngine
         // A one-shot sound mixes over the source's own clip; nothing to keep.
         public void PlayOneShot(AudioClip clip)
         {
+            PlayOneShot(clip, 1f);
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
+            if (clip != null) Engine.OnSoundPlayed(this, volume * volumeScale);
         }
     }
 

@@ -64,6 +64,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (_activeSelf == value) return;
+            Engine.OnActiveSet(this, value);
             bool was = activeInHierarchy;
             _activeSelf = value;
             bool now = activeInHierarchy;

@@ -211,16 +211,20 @@ public class VillageTests : EngineTest
 	}
 
 	[Fact]
-	public void TheDoorOpensTheRoofHidesInsideAndTheCropsBendUnderfoot()
+	public void TheDoorOpensOnAMutedSoundTheRoofHidesInsideAndTheCropsBendUnderfoot()
 	{
 		Arrive();
 		SkipIntro();
+		VolumeControlScript.Instance.MuteSound(true);
+		VolumeControlScript.Instance.SetVoiceVolume(0.2f);
 		GameObject roof = GameObject.Find("HomeRoof");
 		Place("Amreen", 35, 6);
 		Stick("Vertical", -1f);
 		Stick("Vertical", -1f);
 		Assert.Null(GameObject.Find("HomeDoor"));
-		Assert.True(GameObject.Find("Generic_Door").GetComponent<AudioSource>().isPlaying);
+		AudioSource door = GameObject.Find("Generic_Door").GetComponent<AudioSource>();
+		Assert.Equal((true, 0f), (door.isPlaying, door.volume));
+		Assert.Equal(0.1f, GameObject.Find("HeroPortraitBackground").GetComponent<AudioSource>().volume, 3);
 		Assert.True(roof.activeSelf);
 		Stick("Vertical", -1f);
 		Assert.False(roof.activeSelf);
