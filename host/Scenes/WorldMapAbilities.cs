@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// Gives the WorldMap units their spells, items, voices and the Escape. Varun casts white magic
-	/// (ten XP short of the level that brings Regen), Lhinn black magic and Escape, Surion hexes;
+	/// (Regen comes at level 2), Lhinn black magic and Escape, Surion hexes;
 	/// each unit's first spell has a target in reach from where the intro leaves it. Amreen holds
 	/// the items. The Captain has MP to drain.
 	/// </summary>
@@ -47,7 +47,6 @@ public static partial class Scenes
 		foreach (Unit caster in new[] { varun, lhinn, surion })
 			SetAbilityStat(caster, StatType.MP, 8f);
 		SetAbilityStat(AbilityUnit("Urayuran Captain"), StatType.MP, 4f);
-		varun.GiveExperience(UnitLevel.expPerLevel - 10);
 
 		Weapon sword = ScriptableObject.CreateInstance<Weapon>();
 		sword.name = sword.displayName = "Sword";

@@ -167,23 +167,55 @@ public class AbilityTests : EngineTest
 	public void AnAreaBuffGivesXPTheLevelUpRaisesAStatAndTeachesASpellThenTheBattleGoesOn()
 	{
 		Battle("Varun");
-		Command(-1f);
-		Press("Submit");
-		Assert.Equal("Might", Text("CrossMenuDescription"));
-		Press("Submit");
-		Press("Submit");
-		Assert.True(Until(() => State() == "ResolveCombatRound"));
-
 		Unit varun = Get("Varun");
-		Assert.Equal("+30 XP", GameObject.Find("XPGainText").GetComponent<TMPro.TextMeshPro>().text);
+		// Each round Varun casts Might on himself, Amreen and Lhinn; Amreen's Ether gives him the MP
+		// for the third and fourth casts, the others defend.
+		for (int round = 1; ; round++)
+		{
+			Command(-1f);
+			Press("Submit");
+			Assert.Equal("Might", Text("CrossMenuDescription"));
+			Press("Submit");
+			Press("Submit");
+			Assert.True(Until(() => State() == "ResolveCombatRound"));
+			Assert.Equal("+30 XP", GameObject.Find("XPGainText").GetComponent<TMPro.TextMeshPro>().text);
+			if (round == 4) break;
+			Assert.Equal((1, 30 * round), (varun.level, varun.GetExperience()));
+			while (NextTurn() != "Varun")
+				if (Text("HeroName") == "Amreen" && varun.CurrentMP < 3f)
+				{
+					Command(1f);
+					Stick("Horizontal", 1f);
+					Press("Submit");
+					Stick("Horizontal", 1f);
+					Press("Submit");
+				}
+				else
+				{
+					Press("Submit");
+					Stick("Vertical", -1f);
+					Press("Submit");
+					Press("Submit");
+				}
+		}
+
 		Assert.Equal((2, 20), (varun.level, varun.GetExperience()));
+		// The last three Mights (+2 each) still hold on all three; the level-up gave Varun +1 Attack.
 		Assert.Single(varun.bonusStats);
-		Assert.Equal((12f, 9f, 10f), (Get("Amreen").GetStat(StatType.Attack), Get("Lhinn").GetStat(StatType.Attack), varun.GetStat(StatType.Attack)));
+		Assert.Equal((16f, 13f, 15f), (Get("Amreen").GetStat(StatType.Attack), Get("Lhinn").GetStat(StatType.Attack), varun.GetStat(StatType.Attack)));
 		TMPro.TextMeshPro statUp = GameObject.Find("StatUpText").GetComponent<TMPro.TextMeshPro>();
 		Assert.True(Until(() => statUp.text.EndsWith("Spell: Regen")));
 		Assert.True(Until(() => State() == "MovementPhase"));
 		Assert.NotEqual("Varun", Text("HeroName"));
 		NoExceptions();
+	}
+
+	/// <summary>Waits for the next turn of a player's unit, and names it.</summary>
+	static string NextTurn()
+	{
+		Assert.True(Until(() => State() == "NextTurn"));
+		Assert.True(Until(() => State() == "MovementPhase"));
+		return Text("HeroName");
 	}
 
 	[Fact]

@@ -282,6 +282,7 @@ public class BattleTests : EngineTest
 		amreen.level = 3;
 		amreen.GiveExperience(30);
 		amreen.CurrentHP = 1f;
+		string progress = Progress();
 		SkipIntro();
 		TakeDefault();
 		Assert.True(Until(() => State() == "CombatComplete"));
@@ -292,9 +293,18 @@ public class BattleTests : EngineTest
 		Press("Submit");
 		Assert.True(Said("Hero", "Second intro line 1 (Amreen)"));
 		Assert.Equal(2, Log.FindAll(line => line == "Scene loaded: WorldMap").Count);
-		amreen = Get("Amreen");
-		Assert.Equal((3, 30, 16f), (amreen.level, amreen.GetExperience(), amreen.CurrentHP));
+		Assert.Equal(progress, Progress());
+		Assert.Equal(16f, Get("Amreen").CurrentHP);
 		NoExceptions();
+	}
+
+	/// <summary>Each player unit's level and experience.</summary>
+	static string Progress()
+	{
+		string progress = "";
+		foreach (Unit unit in UnitManager.Instance.GetUnits().FindAll(x => x.team == Unit.Team.Player))
+			progress += unit.name + " " + unit.level + " " + unit.GetExperience() + "; ";
+		return progress;
 	}
 
 	[Fact]
