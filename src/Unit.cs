@@ -13,7 +13,6 @@ public class Unit : MonoBehaviour
     public static class Team
     {
         public const int Player = 0;
-        public const int Enemy = 1;
     }
 
     /// <summary>

@@ -100,7 +100,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A unit of the player's side, with a small collider that the triggers see.</summary>
-	static Unit VillageUnit(string name, MapTile tile, UnitClass unitClass, float hp)
+	public static Unit VillageUnit(string name, MapTile tile, UnitClass unitClass, float hp)
 	{
 		Unit unit = BattleUnit(name, Unit.Team.Player, tile, unitClass, null, hp);
 		unit.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 0.5f);
@@ -108,7 +108,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A trigger box over width by depth tiles, centred on the tile [x, y].</summary>
-	static GameObject VillageVolume(string name, float x, float y, float width = 1f, float depth = 1f)
+	public static GameObject VillageVolume(string name, float x, float y, float width = 1f, float depth = 1f)
 	{
 		GameObject go = Make(name);
 		go.transform.position = new Vector3(x, 0f, y);

@@ -71,14 +71,14 @@ public static partial class Scenes
 		return GameObject.Find(name).GetComponent<Unit>();
 	}
 
-	static void SetAbilityStat(Unit unit, StatType type, float value)
+	public static void SetAbilityStat(Unit unit, StatType type, float value)
 	{
 		unit.baseStats.RemoveAll(x => x.type == type);
 		unit.baseStats.Add(new StatModifier { type = type, value = value });
 	}
 
 	/// <summary>A buff or debuff lasting duration turns; its name is its display name.</summary>
-	static BuffDebuff BuffAsset(string name, BuffDebuff.BuffType type, float potency, int duration, params StatModifier[] stats)
+	public static BuffDebuff BuffAsset(string name, BuffDebuff.BuffType type, float potency, int duration, params StatModifier[] stats)
 	{
 		BuffDebuff effect = ScriptableObject.CreateInstance<BuffDebuff>();
 		effect.name = effect.displayName = name;
@@ -98,7 +98,7 @@ public static partial class Scenes
 	/// A spell whose name is the localization key of its display name; it is hostile unless it aims
 	/// at allies only. Ranges and area are in plain steps.
 	/// </summary>
-	static SpellAction SpellAsset(string name, UnitAction.TargetFilter filter, float minRange, float maxRange, int aoe, float mpCost, params SpellEffect[] effects)
+	public static SpellAction SpellAsset(string name, UnitAction.TargetFilter filter, float minRange, float maxRange, int aoe, float mpCost, params SpellEffect[] effects)
 	{
 		SpellAction spell = ScriptableObject.CreateInstance<SpellAction>();
 		spell.name = spell.displayName = name;

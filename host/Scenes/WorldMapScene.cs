@@ -1,6 +1,6 @@
 // Scene builder for WorldMap: the first battle (intro cutscene, rounds, combat scene, ending) on a
 // grid of terrain tiles, with the ten units its cutscenes name. The terrain, action, class and unit
-// makers are public so other scenes can reuse them.
+// makers are public so other scenes and the tests can reuse them.
 using System.Collections.Generic;
 using Cinemachine;
 using StandIn;

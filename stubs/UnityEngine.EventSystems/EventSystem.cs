@@ -15,9 +15,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        internal readonly EventSystem eventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class EventSystem : UIBehaviour
@@ -31,15 +29,7 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            if (this.selected == selected) return;
-            var previous = this.selected;
             this.selected = selected;
-            if (previous)
-                foreach (var c in previous.components.ToArray())
-                    if (c is Selectable s && !s.destroyed) s.OnDeselect(new BaseEventData(this));
-            if (selected)
-                foreach (var c in selected.components.ToArray())
-                    if (c is Selectable s && !s.destroyed) s.OnSelect(new BaseEventData(this));
         }
 
         void OnEnable()

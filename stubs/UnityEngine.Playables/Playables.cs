@@ -1,5 +1,5 @@
 // Stand-in for the engine's Playables API (UnityEngine.Playables) and ExposedReference. Not the engine itself:
-// a playable is only a behaviour and an input count; nothing is evaluated or played.
+// a playable is an empty handle; nothing is evaluated or played.
 using System;
 
 namespace UnityEngine
@@ -34,14 +34,6 @@ namespace UnityEngine.Playables
 
     public interface IPlayable
     {
-        internal PlayableNode Node { get; }
-    }
-
-    // The state a playable handle points at, shared by its copies.
-    internal sealed class PlayableNode
-    {
-        public IPlayableBehaviour behaviour;
-        public int inputCount;
     }
 
     public struct PlayableGraph
@@ -54,26 +46,18 @@ namespace UnityEngine.Playables
 
     public struct Playable : IPlayable
     {
-        internal PlayableNode node;
-        PlayableNode IPlayable.Node { get { return node; } }
     }
 
     public struct ScriptPlayable<T> : IPlayable where T : class, IPlayableBehaviour, new()
     {
-        internal PlayableNode node;
-        PlayableNode IPlayable.Node { get { return node; } }
-
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
         {
-            var n = new PlayableNode();
-            n.behaviour = new T();
-            n.inputCount = inputCount;
-            return new ScriptPlayable<T> { node = n };
+            return new ScriptPlayable<T>();
         }
 
         public static implicit operator Playable(ScriptPlayable<T> playable)
         {
-            return new Playable { node = playable.node };
+            return new Playable();
         }
     }
 
@@ -81,8 +65,6 @@ namespace UnityEngine.Playables
     {
         public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable
         {
-            PlayableNode n = playable.Node;
-            if (n != null) n.inputCount = value;
         }
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for the Timeline package (UnityEngine.Timeline). Not the package itself: tracks hold clips; nothing
-// is played.
+// Stand-in for the Timeline package (UnityEngine.Timeline). Not the package itself: a track has no clips (none
+// can be added) and makes no mixer; its attributes take their arguments and keep none; nothing is played.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Playables;
@@ -38,28 +38,24 @@ namespace UnityEngine.Timeline
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackColorAttribute : Attribute
     {
-        public readonly Color color;
-        public TrackColorAttribute(float r, float g, float b) { color = new Color(r, g, b); }
+        public TrackColorAttribute(float r, float g, float b) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute
     {
-        public readonly Type type;
-        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+        public TrackBindingTypeAttribute(Type type) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class TrackClipTypeAttribute : Attribute
     {
-        public readonly Type inspectedType;
-        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackMediaType : Attribute
     {
-        public readonly TimelineAsset.MediaType mediaType;
-        public TrackMediaType(TimelineAsset.MediaType mediaType) { this.mediaType = mediaType; }
+        public TrackMediaType(TimelineAsset.MediaType mediaType) { }
     }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         bool _interactable = true;
-        internal bool selected;
 
         public ColorBlock colors { get; set; } = new ColorBlock
         {
@@ -93,15 +92,7 @@ namespace UnityEngine.UI
 
         internal bool IsActive() => ActiveAndEnabled;
 
-        /// <summary>Makes this the event system's selected object.</summary>
-        public void Select()
-        {
-            if (EventSystem.current) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual void OnSelect(BaseEventData eventData) => selected = true;
-
-        internal virtual void OnDeselect(BaseEventData eventData) => selected = false;
+        public virtual void OnSelect(BaseEventData eventData) { }
     }
 
     public class Button : Selectable

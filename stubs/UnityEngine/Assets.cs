@@ -1,6 +1,5 @@
 // Stand-in for the engine's assets, audio and renderers (AudioSource, AudioClip, Sprite, renderers, Material,
 // Texture2D, TextAsset, Gizmos, QualitySettings). Not the engine itself: state only; nothing is drawn or played.
-using System.Collections.Generic;
 using StandIn;
 
 namespace UnityEngine
@@ -103,14 +102,11 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    // Shader properties set by name.
+    // Shader properties are set by name; nothing is drawn, so none is kept.
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-
         public void SetColor(string name, Color value)
         {
-            colors[name] = value;
         }
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for the engine's inspector and component attributes. Not the engine itself: they only carry their
-// arguments; nothing reads them for an inspector.
+// Stand-in for the engine's inspector and component attributes. Not the engine itself: they take their
+// arguments and keep none; there is no inspector to read them.
 using System;
 
 namespace UnityEngine
@@ -21,23 +21,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -52,8 +48,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public readonly Type requiredType;
-        public RequireComponent(Type requiredType) { this.requiredType = requiredType; }
+        public RequireComponent(Type requiredType) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

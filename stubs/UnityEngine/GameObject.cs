@@ -78,13 +78,6 @@ namespace UnityEngine
             return default;
         }
 
-        internal Component GetComponent(Type type)
-        {
-            foreach (var c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -257,12 +250,6 @@ namespace UnityEngine
         {
             this.rotation = rotation;
             this.position = position;
-        }
-
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays = true)

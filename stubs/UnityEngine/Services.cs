@@ -54,8 +54,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     public static class Cursor

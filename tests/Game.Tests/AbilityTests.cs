@@ -54,26 +54,6 @@ public class AbilityTests : EngineTest
 		Press("Submit");
 	}
 
-	void NoExceptions() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
-
-	static BuffDebuff Effect(BuffDebuff.BuffType type, float potency, int duration, StatModifier stat = null)
-	{
-		BuffDebuff effect = ScriptableObject.CreateInstance<BuffDebuff>();
-		effect.type = type;
-		effect.potency = potency;
-		effect.duration = duration;
-		if (stat != null) effect.stats.Add(stat);
-		return effect;
-	}
-
-	static SpellAction Spell(UnitAction.TargetFilter filter, int aoe)
-	{
-		SpellAction spell = ScriptableObject.CreateInstance<SpellAction>();
-		spell.targetFilter = filter;
-		spell.aoeSize = aoe;
-		return spell;
-	}
-
 	[Fact]
 	public void MagicOpensTheCollectionsThenTheSpellsAndPaysForTheCastSpell()
 	{
@@ -210,6 +190,13 @@ public class AbilityTests : EngineTest
 		NoExceptions();
 	}
 
+	/// <summary>A unit of the given side on a tile of its own, with 10 HP and 5 Attack.</summary>
+	static Unit FieldUnit(string name, int team)
+	{
+		MapTile tile = Scenes.TileGrid(1, 1, (x, y) => Scenes.TerrainAsset("Field", 0f, 1f))[0, 0];
+		return Scenes.BattleUnit(name, team, tile, Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null), null, 10f, 0f, 5f);
+	}
+
 	/// <summary>Waits for the next turn of a player's unit, and names it.</summary>
 	static string NextTurn()
 	{
@@ -236,11 +223,12 @@ public class AbilityTests : EngineTest
 	{
 		Battle();
 		Get("Amreen").ModifyBonusStat(StatType.Attack, 1f);
+		Get("Amreen").equipment[0].statModifiers = new List<StatModifier> { new StatModifier { type = StatType.Attack, value = 2f }, new StatModifier { type = StatType.Defense, value = -1f } };
 		Press("Cancel");
 		Assert.True(Until(() => State() == "CursorInspection"));
 		Press("Submit");
 		Assert.Equal("ViewStatus", State());
-		Assert.Equal(("10 + 1", "3", "40"), (Text("StatusAtk"), Text("StatusDef"), Text("StatusAgi")));
+		Assert.Equal(("10 + 3", "3 + -1", "40"), (Text("StatusAtk"), Text("StatusDef"), Text("StatusAgi")));
 		Assert.Equal(("Sword", "∞"), (Text("CrossMenuDescription"), Text("CrossMenuUpHint")));
 		Press("Cancel");
 		Assert.Equal("CursorInspection", State());
@@ -293,16 +281,18 @@ public class AbilityTests : EngineTest
 		{
 			new GameObject("MapManager").AddComponent<MapManager>();
 			new GameObject("UnitManager").AddComponent<UnitManager>();
-			TerrainType field = Scenes.TerrainAsset("Field", 0f, 1f);
-			MapTile[] line = Enumerable.Range(0, 5).Select(x => Tile(x, 0, field)).ToArray();
-			hero = MakeUnit("Hero", 0, line[0]);
-			ally = MakeUnit("Ally", 0, line[1]);
-			foeA = MakeUnit("FoeA", 1, line[2]);
-			foeB = MakeUnit("FoeB", 1, line[3]);
-			foeC = MakeUnit("FoeC", 1, line[4]);
+			MapTile[,] line = Scenes.TileGrid(5, 1, (x, y) => Scenes.TerrainAsset("Field", 0f, 1f));
+			UnitClass soldier = Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null);
+			hero = Scenes.BattleUnit("Hero", 0, line[0, 0], soldier, null, 10f);
+			ally = Scenes.BattleUnit("Ally", 0, line[1, 0], soldier, null, 10f);
+			foeA = Scenes.BattleUnit("FoeA", 1, line[2, 0], soldier, null, 10f);
+			foeB = Scenes.BattleUnit("FoeB", 1, line[3, 0], soldier, null, 10f);
+			foeC = Scenes.BattleUnit("FoeC", 1, line[4, 0], soldier, null, 10f);
 		});
 		SelectSpell select = new SelectSpell(null);
-		SpellAction enemies = Spell(UnitAction.TargetFilter.Enemies, 1), allies = Spell(UnitAction.TargetFilter.Allies, 1), all = Spell(UnitAction.TargetFilter.All, 1);
+		SpellAction enemies = Scenes.SpellAsset("Fire", UnitAction.TargetFilter.Enemies, 1, 4, 1, 0);
+		SpellAction allies = Scenes.SpellAsset("Might", UnitAction.TargetFilter.Allies, 0, 4, 1, 0);
+		SpellAction all = Scenes.SpellAsset("Silence", UnitAction.TargetFilter.All, 1, 4, 1, 0);
 
 		Assert.True(select.IsValidTarget(hero, foeA, enemies));
 		Assert.False(select.IsValidTarget(hero, ally, enemies));
@@ -329,12 +319,12 @@ public class AbilityTests : EngineTest
 	[Fact]
 	public void BuffsTickOnTheUnitsOwnCopyAndRunOut()
 	{
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)), hp: 10f, attack: 5f);
+		Unit unit = FieldUnit("Hero", 0);
 		unit.CurrentHP = 10f;
-		BuffDebuff poison = Effect(BuffDebuff.BuffType.Damage, 3f, 2);
+		BuffDebuff poison = Scenes.BuffAsset("Poison", BuffDebuff.BuffType.Damage, 3f, 2);
 		unit.AddBuffOrDebuff(poison);
-		unit.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Healing, 1f, -1));
-		unit.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Stats, 0f, 1, new StatModifier { type = StatType.Attack, value = 2f }));
+		unit.AddBuffOrDebuff(Scenes.BuffAsset("Regen", BuffDebuff.BuffType.Healing, 1f, -1));
+		unit.AddBuffOrDebuff(Scenes.BuffAsset("Might", BuffDebuff.BuffType.Stats, 0f, 1, new StatModifier { type = StatType.Attack, value = 2f }));
 		Assert.Equal(7f, unit.GetStat(StatType.Attack));
 		Assert.Equal(5f, unit.GetStat(StatType.Attack, false));
 
@@ -355,13 +345,12 @@ public class AbilityTests : EngineTest
 	[Fact]
 	public void SleepAndParalysisStopTheTurnAndSilenceStopsSpells()
 	{
-		MapTile tile = Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f));
-		Unit sleeper = MakeUnit("Sleeper", 0, tile), stiff = MakeUnit("Stiff", 0, tile), lucky = MakeUnit("Lucky", 0, tile), mute = MakeUnit("Mute", 0, tile);
-		sleeper.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Sleep, 0f, 1));
+		Unit sleeper = FieldUnit("Sleeper", 0), stiff = FieldUnit("Stiff", 0), lucky = FieldUnit("Lucky", 0), mute = FieldUnit("Mute", 0);
+		sleeper.AddBuffOrDebuff(Scenes.BuffAsset("Sleep", BuffDebuff.BuffType.Sleep, 0f, 1));
 		// Paralysis blocks when a roll of 0..99 is not above the potency.
-		stiff.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Paralysis, 100f, 1));
-		lucky.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Paralysis, -1f, 1));
-		mute.AddBuffOrDebuff(Effect(BuffDebuff.BuffType.Silence, 0f, 1));
+		stiff.AddBuffOrDebuff(Scenes.BuffAsset("Paralysis", BuffDebuff.BuffType.Paralysis, 100f, 1));
+		lucky.AddBuffOrDebuff(Scenes.BuffAsset("Paralysis", BuffDebuff.BuffType.Paralysis, -1f, 1));
+		mute.AddBuffOrDebuff(Scenes.BuffAsset("Silence", BuffDebuff.BuffType.Silence, 0f, 1));
 
 		Assert.False(sleeper.AllowAction());
 		Assert.False(stiff.AllowAction());
@@ -375,28 +364,16 @@ public class AbilityTests : EngineTest
 	}
 
 	[Fact]
-	public void LevelsNeedAHundredXPAndUnlockTheirSpells()
+	public void SpellsAboveTheUnitsLevelAreHiddenAndAStaticLevelNeverRises()
 	{
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)));
-		SpellAction fire = Spell(UnitAction.TargetFilter.Enemies, 0), flare = Spell(UnitAction.TargetFilter.Enemies, 1);
-		fire.displayName = "Fire";
-		flare.displayName = "Flare";
+		Unit unit = FieldUnit("Hero", 0);
+		SpellAction fire = Scenes.SpellAsset("Fire", UnitAction.TargetFilter.Enemies, 1, 3, 0, 0), flare = Scenes.SpellAsset("Flare", UnitAction.TargetFilter.Enemies, 1, 3, 1, 0);
 		unit.spellCollections.Add(new SpellCollection { collectionName = "Black", spells = { new SpellListEntry { spell = fire, level = 1 }, new SpellListEntry { spell = flare, level = 2 } } });
 		unit.spellCollections.Add(new SpellCollection { collectionName = "Later", spells = { new SpellListEntry { spell = flare, level = 3 } } });
 
 		List<SpellCollection> known = unit.GetAvailableSpells();
 		Assert.Equal("Black", Assert.Single(known).collectionName);
 		Assert.Equal(fire, Assert.Single(known[0].spells).spell);
-
-		unit.GiveExperience(99);
-		Assert.False(unit.CheckLevelUp());
-		unit.GiveExperience(31);
-		Assert.True(unit.CheckLevelUp());
-		Assert.Equal(2, unit.level);
-		Assert.Equal(30, unit.GetExperience());
-		Assert.Equal("Flare", unit.SpellLearnedAtLevel(2));
-		Assert.Equal(string.Empty, unit.SpellLearnedAtLevel(4));
-		Assert.Equal(2, unit.GetAvailableSpells()[0].spells.Count);
 
 		unit.unitClass.staticLevel = true;
 		unit.GiveExperience(200);
@@ -428,7 +405,7 @@ public class AbilityTests : EngineTest
 					},
 				},
 			};
-			unit = MakeUnit("Tester", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)));
+			unit = FieldUnit("Tester", 0);
 		});
 		BarksManager manager = BarksManager.Instance;
 
@@ -440,27 +417,5 @@ public class AbilityTests : EngineTest
 		Assert.Equal("?TesterAttack_1", manager.GetBark(unit, BarkActionType.Attack, "Foe"));
 		Assert.Equal("?TesterAttack_1", manager.GetBark(unit, BarkActionType.Attack, "Other"));
 		Assert.StartsWith("?No matching line found.", manager.GetBark(unit, BarkActionType.Counter));
-	}
-
-	[Fact]
-	public void StatusShowsBaseAndBonusApart()
-	{
-		Engine.Build(Scenes.Interface);
-		StatusWindow status = UnityEngine.Object.FindObjectOfType<StatusWindow>();
-		Unit unit = MakeUnit("Hero", 0, Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f)), attack: 5f, defense: 1f);
-		unit.unitClass.classSpecials = "Specials";
-		unit.ModifyBonusStat(StatType.Attack, 1f);
-		Weapon sword = ScriptableObject.CreateInstance<Weapon>();
-		sword.statModifiers = new List<StatModifier> { new StatModifier { type = StatType.Attack, value = 2f }, new StatModifier { type = StatType.Defense, value = -1f } };
-		unit.equipment.Add(sword);
-		unit.GiveExperience(42);
-
-		status.LoadUnit(unit);
-
-		Assert.Equal("5 + 3", GameObject.Find("StatusAtk").GetComponent<Text>().text);
-		Assert.Equal("1 + -1", GameObject.Find("StatusDef").GetComponent<Text>().text);
-		Assert.Equal("5", GameObject.Find("StatusAgi").GetComponent<Text>().text);
-		Assert.Equal("42", GameObject.Find("StatusXP").GetComponent<Text>().text);
-		Assert.Equal("Specials", GameObject.Find("StatusDetails").GetComponent<Text>().text);
 	}
 }

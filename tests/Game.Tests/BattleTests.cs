@@ -41,12 +41,6 @@ public class BattleTests : EngineTest
 
 	static (int, int) Where(string name) { MapTile tile = Get(name).Location; return (tile.x, tile.y); }
 
-	static void SetStat(string name, StatType type, float value)
-	{
-		Get(name).baseStats.RemoveAll(x => x.type == type);
-		Get(name).baseStats.Add(new StatModifier { type = type, value = value });
-	}
-
 	/// <summary>Waits until a side's bubble shows its whole line, starting so, and waits for a click.</summary>
 	static bool Said(string side, string line)
 	{
@@ -71,8 +65,6 @@ public class BattleTests : EngineTest
 		Until(() => State() == "NextTurn");
 		return Until(() => State() == "MovementPhase");
 	}
-
-	void NoExceptions() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
 
 	[Fact]
 	public void TheIntroTypesItsLinesWaitsForSubmitAndTwoQuickCancelsSkipToTheRound()
@@ -184,8 +176,8 @@ public class BattleTests : EngineTest
 	public void AnAttackPlaysTheCombatSceneAndResolvesDamageCounterAndExperience()
 	{
 		Load();
-		SetStat("Amreen", StatType.CriticalChance, 0f);
-		SetStat("Urayuran Captain", StatType.CriticalChance, 0f);
+		Scenes.SetAbilityStat(Get("Amreen"), StatType.CriticalChance, 0f);
+		Scenes.SetAbilityStat(Get("Urayuran Captain"), StatType.CriticalChance, 0f);
 		SkipIntro();
 		TakeDefault();
 		Assert.True(Until(() => State() == "ShowCombatScape"));
@@ -223,7 +215,7 @@ public class BattleTests : EngineTest
 	public void AnEnemyScoresWalksShowsItsIntentAndDefends()
 	{
 		Load();
-		SetStat("Urayuran Archer (1)", StatType.Agility, 500f);
+		Scenes.SetAbilityStat(Get("Urayuran Archer (1)"), StatType.Agility, 500f);
 		SkipIntro("AiDoMove");
 		Assert.True(Until(() => State() == "AiShowIntent"));
 		Assert.Equal((6, 11), Where("Urayuran Archer (1)"));
@@ -282,6 +274,7 @@ public class BattleTests : EngineTest
 		amreen.level = 3;
 		amreen.GiveExperience(30);
 		amreen.CurrentHP = 1f;
+		Get("Urayuran Captain").level = 5;
 		string progress = Progress();
 		SkipIntro();
 		TakeDefault();
@@ -293,8 +286,9 @@ public class BattleTests : EngineTest
 		Press("Submit");
 		Assert.True(Said("Hero", "Second intro line 1 (Amreen)"));
 		Assert.Equal(2, Log.FindAll(line => line == "Scene loaded: WorldMap").Count);
+		// The player's units come back as they were, the enemies as the scene makes them.
 		Assert.Equal(progress, Progress());
-		Assert.Equal(16f, Get("Amreen").CurrentHP);
+		Assert.Equal((16f, 1), (Get("Amreen").CurrentHP, Get("Urayuran Captain").level));
 		NoExceptions();
 	}
 
@@ -327,9 +321,10 @@ public class BattleTests : EngineTest
 	public void TheRollPicksCriticalDodgeOrHitAndTheDamageFollowsTheFormula()
 	{
 		new GameObject("DifficultyManager").AddComponent<DifficultyManager>();
-		TerrainType forest = Scenes.TerrainAsset("Forest", 0.25f, 2f);
-		Unit attacker = MakeUnit("Attacker", 0, Tile(0, 0, forest), attack: 10f);
-		Unit defender = MakeUnit("Defender", 1, Tile(1, 0, forest), hp: 20f, defense: 2f);
+		MapTile[,] forest = Scenes.TileGrid(2, 1, (x, y) => Scenes.TerrainAsset("Forest", 0.25f, 2f));
+		UnitClass soldier = Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null);
+		Unit attacker = Scenes.BattleUnit("Attacker", 0, forest[0, 0], soldier, null, 10f, 0f, 10f, 1f);
+		Unit defender = Scenes.BattleUnit("Defender", 1, forest[1, 0], soldier, null, 20f, 0f, 5f, 2f);
 		Frames(1);
 		AttackAction attack = Scenes.AttackAsset("Strike", 1f, 1f);
 		InitiateCombatRound round = new InitiateCombatRound(new StateMachine<GameState>());
@@ -366,10 +361,10 @@ public class BattleTests : EngineTest
 	public void ACounterNeedsTheAttackerInRangeAndADoubleAttackSwingsAgain()
 	{
 		Load();
-		SetStat("Leela", StatType.Agility, 500f);
-		SetStat("Amreen", StatType.DoubleAttackChance, 100f);
-		SetStat("Amreen", StatType.CriticalChance, 0f);
-		SetStat("Urayuran Captain", StatType.CriticalChance, 0f);
+		Scenes.SetAbilityStat(Get("Leela"), StatType.Agility, 500f);
+		Scenes.SetAbilityStat(Get("Amreen"), StatType.DoubleAttackChance, 100f);
+		Scenes.SetAbilityStat(Get("Amreen"), StatType.CriticalChance, 0f);
+		Scenes.SetAbilityStat(Get("Urayuran Captain"), StatType.CriticalChance, 0f);
 		SkipIntro();
 		Assert.Equal("Leela", Text("HeroName"));
 		TakeDefault();
@@ -394,11 +389,11 @@ public class BattleTests : EngineTest
 	public void ExperienceForARoundIsClampedBetweenItsLimits()
 	{
 		Load();
-		SetStat("Leela", StatType.Agility, 500f);
-		SetStat("Urayuran Soldier (1)", StatType.DodgeChance, 100f);
+		Scenes.SetAbilityStat(Get("Leela"), StatType.Agility, 500f);
+		Scenes.SetAbilityStat(Get("Urayuran Soldier (1)"), StatType.DodgeChance, 100f);
 		Get("Urayuran Captain").level = 10;
 		Get("Urayuran Captain").CurrentHP = 6f;
-		SetStat("Amreen", StatType.CriticalChance, 0f);
+		Scenes.SetAbilityStat(Get("Amreen"), StatType.CriticalChance, 0f);
 		SkipIntro();
 		TakeDefault();
 		Assert.True(NextTurn());
@@ -414,9 +409,9 @@ public class BattleTests : EngineTest
 	public void AnEnemyPicksTheAttackThatKills()
 	{
 		Load();
-		SetStat("Urayuran Soldier (1)", StatType.Agility, 500f);
-		SetStat("Urayuran Soldier (1)", StatType.Move, 3f);
-		SetStat("Surion", StatType.HP, 20f);
+		Scenes.SetAbilityStat(Get("Urayuran Soldier (1)"), StatType.Agility, 500f);
+		Scenes.SetAbilityStat(Get("Urayuran Soldier (1)"), StatType.Move, 3f);
+		Scenes.SetAbilityStat(Get("Surion"), StatType.HP, 20f);
 		Get("Varun").CurrentHP = 3f;
 		Get("Surion").CurrentHP = 20f;
 		DifficultyManager.EnemyInsanityRate = 0f;
@@ -426,34 +421,6 @@ public class BattleTests : EngineTest
 		Assert.True(Get("Varun").Dead());
 		Assert.Equal((12f, 20f), (Get("Leela").CurrentHP, Get("Surion").CurrentHP));
 		NoExceptions();
-	}
-
-	[Fact]
-	public void ProgressKeepsThePlayersUnitsLevelExperienceAndBonusesAcrossARetry()
-	{
-		new GameObject("UnitManager").AddComponent<UnitManager>();
-		ProgressManager progress = new GameObject("ProgressManager").AddComponent<ProgressManager>();
-		TerrainType grass = Scenes.TerrainAsset("Grass", 0f, 1f);
-		Unit hero = MakeUnit("Hero", 0, Tile(0, 0, grass));
-		Unit foe = MakeUnit("Foe", 1, Tile(1, 0, grass));
-		hero.level = 3;
-		hero.GiveExperience(20);
-		hero.ModifyBonusStat(StatType.HP, 2f);
-		foe.level = 5;
-		Assert.False(progress.IsRestorable());
-		progress.SaveState();
-
-		UnityEngine.Object.Destroy(hero.gameObject);
-		UnityEngine.Object.Destroy(foe.gameObject);
-		Frames(1);
-		hero = MakeUnit("Hero", 0, Tile(0, 1, grass));
-		foe = MakeUnit("Foe", 1, Tile(1, 1, grass));
-		hero.GiveExperience(5);
-		Frames(1);
-		progress.RestoreState();
-		Assert.Equal((3, 25, 12f), (hero.level, hero.GetExperience(), hero.CurrentHP));
-		Assert.Equal(1, foe.level);
-		Assert.Equal(1, progress.GetRestoreCount());
 	}
 
 	/// <summary>A cutscene event that notes when it runs or is skipped.</summary>

@@ -26,8 +26,9 @@ public class InterfaceTests : EngineTest
 		});
 		SceneManager.LoadScene("Battle");
 		Frames(2);
-		MapTile tile = Tile(0, 0, Scenes.TerrainAsset("Field", 0f, 1f));
-		Unit hero = MakeUnit("Hero", 0, tile), foe = MakeUnit("Foe", 1, tile), other = MakeUnit("Other", 2, tile);
+		MapTile tile = Scenes.TileGrid(1, 1, (x, y) => Scenes.TerrainAsset("Field", 0f, 1f))[0, 0];
+		UnitClass soldier = Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null);
+		Unit hero = Scenes.BattleUnit("Hero", 0, tile, soldier, null, 10f), foe = Scenes.BattleUnit("Foe", 1, tile, soldier, null, 10f), other = Scenes.BattleUnit("Other", 2, tile, soldier, null, 10f);
 
 		UnitWindow.Show(hero);
 		Assert.Equal("HeroWindow", Shown());

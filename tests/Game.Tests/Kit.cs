@@ -59,36 +59,5 @@ public abstract class EngineTest
 
 	protected static string Text(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 
-	protected static MapTile Tile(int x, int y, TerrainType terrain)
-	{
-		GameObject go = new GameObject("Tile " + x + "," + y);
-		go.tag = "Terrain";
-		go.transform.position = new Vector3(x, 0f, y);
-		MapTile tile = go.AddComponent<MapTile>();
-		tile.type = terrain;
-		return tile;
-	}
-
-	protected static Unit MakeUnit(string name, int team, MapTile at, UnitType type = UnitType.Infantry, float move = 3f, float hp = 10f, float attack = 5f, float defense = 1f)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = at.transform.position;
-		go.AddComponent<Animator>();
-		Location location = go.AddComponent<Location>();
-		location.location = at;
-		Unit unit = go.AddComponent<Unit>();
-		unit.team = team;
-		unit.displayName = name;
-		unit.unitClass = ScriptableObject.CreateInstance<UnitClass>();
-		unit.unitClass.type = type;
-		unit.baseStats = new List<StatModifier>
-		{
-			new StatModifier { type = StatType.HP, value = hp },
-			new StatModifier { type = StatType.Move, value = move },
-			new StatModifier { type = StatType.Attack, value = attack },
-			new StatModifier { type = StatType.Defense, value = defense },
-			new StatModifier { type = StatType.Agility, value = 5f },
-		};
-		return unit;
-	}
+	protected void NoExceptions() { Xunit.Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
 }

@@ -15,12 +15,11 @@ public class PathfindingTests : EngineTest
 			new GameObject("MapManager").AddComponent<MapManager>();
 			new GameObject("UnitManager").AddComponent<UnitManager>();
 			TerrainType plains = Scenes.TerrainAsset("Plains", 0f, 1f), forest = Scenes.TerrainAsset("Forest", 0f, 2f), wall = Scenes.TerrainAsset("Wall", 0f, 255f);
-			var tiles = new Dictionary<(int, int), MapTile>();
-			for (int x = 0; x < 5; x++)
-				for (int y = 0; y < 3; y++)
-					tiles[(x, y)] = Tile(x, y, (x, y) == (1, 0) ? forest : (x, y) == (1, 2) ? wall : plains);
-			hero = MakeUnit("Hero", Unit.Team.Player, tiles[(0, 1)], move: 3f);
-			MakeUnit("Foe", Unit.Team.Enemy, tiles[(2, 1)]);
+			MapTile[,] tiles = Scenes.TileGrid(5, 3, (x, y) => (x, y) == (1, 0) ? forest : (x, y) == (1, 2) ? wall : plains);
+			UnitClass soldier = Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null);
+			// HP, MP, Attack, Defense, Agility, Move.
+			hero = Scenes.BattleUnit("Hero", Unit.Team.Player, tiles[0, 1], soldier, null, 10f, 0f, 5f, 1f, 5f, 3f);
+			Scenes.BattleUnit("Foe", 1, tiles[2, 1], soldier, null, 10f);
 		});
 
 		List<MapTile> reach = Pathfinding.GetMovementTiles(hero);

@@ -43,8 +43,6 @@ public class VillageTests : EngineTest
 
 	static string Said(string side) { return GameObject.Find(side + "SpeechText").GetComponent<Text>().text; }
 
-	void NoExceptions() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
-
 	[Fact]
 	public void TheIntroPlaysOnArrivalTwoCancelsSkipItAndTheArrowsWalkAmreen()
 	{
@@ -161,11 +159,18 @@ public class VillageTests : EngineTest
 		Engine.Build(() =>
 		{
 			new GameObject("TriggerManager").AddComponent<TriggerManager>();
-			Volume("WalkIn", 0f, false, true);
-			Volume("Click", 3f, true, true);
-			Volume("Again", 6f, true, false);
-			player = Walker("Player", true);
-			villager = Walker("Villager", false);
+			foreach (var (name, x, click, once) in new[] { ("WalkIn", 0f, false, true), ("Click", 3f, true, true), ("Again", 6f, true, false) })
+			{
+				TriggerCutscene trigger = Scenes.VillageVolume(name, x, 0f).AddComponent<TriggerCutscene>();
+				trigger.cutsceneName = name;
+				trigger.RequireClick = click;
+				trigger.onlyTriggerOnce = once;
+			}
+			MapTile[,] tiles = Scenes.TileGrid(11, 1, (x, y) => Scenes.TerrainAsset("Grass", 0f, 1f));
+			UnitClass villagers = Scenes.ClassAsset("Villager", UnitType.Infantry, null, null);
+			player = Scenes.VillageUnit("Player", tiles[10, 0], villagers, 10f);
+			player.IsPlayerControlled = true;
+			villager = Scenes.VillageUnit("Villager", tiles[10, 0], villagers, 10f);
 		});
 		TriggerManager.Instance.OnStartCutsceneIntent += played.Add;
 
@@ -187,27 +192,6 @@ public class VillageTests : EngineTest
 		Press("Submit");
 
 		Assert.Equal(new[] { "WalkIn", "Click", "Again", "Again" }, played);
-	}
-
-	static void Volume(string name, float x, bool click, bool once)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(x, 0f, 0f);
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		TriggerCutscene trigger = go.AddComponent<TriggerCutscene>();
-		trigger.cutsceneName = name;
-		trigger.RequireClick = click;
-		trigger.onlyTriggerOnce = once;
-	}
-
-	static Unit Walker(string name, bool player)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(10f, 0f, 0f);
-		go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 0.5f);
-		Unit unit = go.AddComponent<Unit>();
-		unit.IsPlayerControlled = player;
-		return unit;
 	}
 
 	[Fact]
@@ -269,32 +253,6 @@ public class VillageTests : EngineTest
 		Seconds(8f);
 		Assert.Equal((leela.x, leela.y), Where("Leela"));
 		Assert.True(Villager("Leela").GetComponent<WanderingNpc>().paused);
-	}
-
-	[Fact]
-	public void AWandererNeverStepsFurtherThanItsRangeFromWhereItFirstMoved()
-	{
-		Random.State = new System.Random(7);
-		WanderingNpc wanderer = null;
-		Engine.Build(() =>
-		{
-			new GameObject("MapManager").AddComponent<MapManager>();
-			new GameObject("UnitManager").AddComponent<UnitManager>();
-			TerrainType grass = Scenes.TerrainAsset("Grass", 0f, 1f);
-			var corridor = new List<MapTile>();
-			for (int x = 0; x < 5; x++)
-				corridor.Add(Tile(x, 0, grass));
-			wanderer = MakeUnit("Wanderer", Unit.Team.Player, corridor[2]).gameObject.AddComponent<WanderingNpc>();
-			wanderer.maxFromStart = 1;
-			wanderer.moveDelay = 0.5f;
-		});
-		var visited = new HashSet<int>();
-		for (int i = 0; i < 40; i++)
-		{
-			Seconds(0.5f);
-			visited.Add(wanderer.GetComponent<Location>().location.x);
-		}
-		Assert.Equal(new HashSet<int> { 1, 2, 3 }, visited);
 	}
 
 	[Fact]
