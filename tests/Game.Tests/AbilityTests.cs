@@ -161,7 +161,7 @@ public class AbilityTests : EngineTest
 			Assert.Equal("+30 XP", GameObject.Find("XPGainText").GetComponent<TMPro.TextMeshPro>().text);
 			if (round == 4) break;
 			Assert.Equal((1, 30 * round), (varun.level, varun.GetExperience()));
-			while (NextTurn() != "Varun")
+			for (Assert.True(NextTurn()); Text("HeroName") != "Varun"; Assert.True(NextTurn()))
 				if (Text("HeroName") == "Amreen" && varun.CurrentMP < 3f)
 				{
 					Command(1f);
@@ -195,14 +195,6 @@ public class AbilityTests : EngineTest
 	{
 		MapTile tile = Scenes.TileGrid(1, 1, (x, y) => Scenes.TerrainAsset("Field", 0f, 1f))[0, 0];
 		return Scenes.BattleUnit(name, team, tile, Scenes.ClassAsset("Soldier", UnitType.Infantry, null, null), null, 10f, 0f, 5f);
-	}
-
-	/// <summary>Waits for the next turn of a player's unit, and names it.</summary>
-	static string NextTurn()
-	{
-		Assert.True(Until(() => State() == "NextTurn"));
-		Assert.True(Until(() => State() == "MovementPhase"));
-		return Text("HeroName");
 	}
 
 	[Fact]

@@ -59,13 +59,6 @@ public class BattleTests : EngineTest
 		Press("Submit");
 	}
 
-	/// <summary>Waits for the next turn of a player's unit.</summary>
-	static bool NextTurn()
-	{
-		Until(() => State() == "NextTurn");
-		return Until(() => State() == "MovementPhase");
-	}
-
 	[Fact]
 	public void TheIntroTypesItsLinesWaitsForSubmitAndTwoQuickCancelsSkipToTheRound()
 	{

@@ -52,6 +52,12 @@ public abstract class EngineTest
 		return done();
 	}
 
+	/// <summary>Waits for the turn to pass and the next turn of a player's unit to begin.</summary>
+	protected static bool NextTurn()
+	{
+		return Until(() => State() == "NextTurn") && Until(() => State() == "MovementPhase");
+	}
+
 	/// <summary>The battle's or the village's state, read as the host does.</summary>
 	protected static string State() { return Program.CurrentState(); }
 
