@@ -156,14 +156,14 @@ public static class Program
 
 	/// <summary>
 	/// Runs one frame, then prints each text that has settled (so a line typed letter by letter
-	/// shows once, whole) and the state of a battle or of the village when it changes.
+	/// shows once, whole; one cleared for a frame and shown again prints again) and the state of a battle or of the village when it changes.
 	/// </summary>
 	public static void Frame()
 	{
 		Engine.Frame();
 		frame++;
 		foreach (var kv in new List<KeyValuePair<Component, (string text, int frame)>>(pendingTexts))
-			if (frame - kv.Value.frame >= SettleFrames || Engine.QuitRequested) Show(kv.Key, kv.Value.text);
+			if (kv.Value.text.Length == 0 || frame - kv.Value.frame >= SettleFrames || Engine.QuitRequested) Show(kv.Key, kv.Value.text);
 		string state = CurrentState();
 		if (state != lastState && state != null) Engine.Output("State: " + state);
 		lastState = state;

@@ -49,7 +49,7 @@ public static partial class Scenes
 		foreach (string sound in new[] { "Generic_FootStep2", "Generic_FootStep3", "Generic_Door" })
 			BattleSound(Make(sound));
 
-		// The battle's classes, and its units' HP, so the windows show the same.
+		// The battle's classes, and its units' HP and MP, so the windows show the same.
 		MapTile[,] tiles = VillageTiles();
 		UnitClass archer = ClassAsset("Archer", UnitType.Archer, null, null);
 		Unit amreen = VillageUnit("Amreen", tiles[38, 8], ClassAsset("Swordsman", UnitType.Infantry, null, null), 16);
@@ -59,6 +59,8 @@ public static partial class Scenes
 		VillageUnit("Varun", tiles[39, 9], ClassAsset("Cavalier", UnitType.Cavalry, null, null), 14);
 		VillageUnit("Paimon", tiles[26, 11], ClassAsset("Spirit", UnitType.Flying, null, null), 10);
 		VillageUnit("Leela", tiles[40, 7], archer, 12).gameObject.AddComponent<WanderingNpc>();
+		foreach (string caster in new[] { "Varun", "Lhinn", "Surion" })
+			SetAbilityStat(AbilityUnit(caster), StatType.MP, 8f);
 		Make("ExplorationManager").AddComponent<ExplorationManager>().explorationUnit = amreen;
 
 		foreach (var story in VillageStories)
