@@ -156,7 +156,8 @@ public static class Program
 
 	/// <summary>
 	/// Runs one frame, then prints each text that has settled (so a line typed letter by letter
-	/// shows once, whole; one cleared for a frame and shown again prints again) and the state of a battle or of the village when it changes.
+	/// shows once, whole; one cleared for a frame and shown again prints again) and the state of a
+	/// battle or of the village when it changes.
 	/// </summary>
 	public static void Frame()
 	{

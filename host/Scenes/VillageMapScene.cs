@@ -54,13 +54,13 @@ public static partial class Scenes
 		UnitClass archer = ClassAsset("Archer", UnitType.Archer, null, null);
 		Unit amreen = VillageUnit("Amreen", tiles[38, 8], ClassAsset("Swordsman", UnitType.Infantry, null, null), 16);
 		amreen.IsPlayerControlled = true;
-		VillageUnit("Surion", tiles[36, 7], ClassAsset("Mage", UnitType.Mage, null, null), 11);
-		VillageUnit("Lhinn", tiles[37, 8], archer, 12);
-		VillageUnit("Varun", tiles[39, 9], ClassAsset("Cavalier", UnitType.Cavalry, null, null), 14);
+		Unit surion = VillageUnit("Surion", tiles[36, 7], ClassAsset("Mage", UnitType.Mage, null, null), 11);
+		Unit lhinn = VillageUnit("Lhinn", tiles[37, 8], archer, 12);
+		Unit varun = VillageUnit("Varun", tiles[39, 9], ClassAsset("Cavalier", UnitType.Cavalry, null, null), 14);
 		VillageUnit("Paimon", tiles[26, 11], ClassAsset("Spirit", UnitType.Flying, null, null), 10);
 		VillageUnit("Leela", tiles[40, 7], archer, 12).gameObject.AddComponent<WanderingNpc>();
-		foreach (string caster in new[] { "Varun", "Lhinn", "Surion" })
-			SetAbilityStat(AbilityUnit(caster), StatType.MP, 8f);
+		foreach (Unit caster in new[] { varun, lhinn, surion })
+			SetAbilityStat(caster, StatType.MP, 8f);
 		Make("ExplorationManager").AddComponent<ExplorationManager>().explorationUnit = amreen;
 
 		foreach (var story in VillageStories)
