@@ -57,16 +57,15 @@ public class AiChooseAction : GameState
         {
             if (RandomMove.Target != BestMove.Target)
             {
-                // The flag is set on the move being discarded, so it only reaches the bark if
-                // RandomMove is the same object as BestMove.
-                BestMove.legendaryInsanity = true;
+                // The flag goes on the random move taken, so its bark tells of the change of plans.
+                RandomMove.legendaryInsanity = true;
             }
             BestMove = RandomMove;
         }
 
         BestMove.desiredBark = ChooseAppropriateBark(currentUnit, BestMove);
 
-        if (BestMove.Target)
+        if (BestMove.Target && BestMove.Target != currentUnit)
         {
             // Remembered so later turns triple the score for hitting this same target.
             currentUnit.AI_LastAttackedTarget = BestMove.Target;

@@ -41,10 +41,10 @@ public class AiShowIntent : GameState
 
         anim = unit.GetComponent<Animator>();
 
+        Phase_Delay_Multiplier = 1.0f;
         if (action.DesiredAction == unit.GetClass().defendAction)
         {
-            // Defending shortens the first pause to a quarter; the value is never reset, so it
-            // carries into later Enters.
+            // Defending shortens the first pause to a quarter, for this Enter only.
             Phase_Delay_Multiplier = 0.25f;
         }
 

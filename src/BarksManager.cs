@@ -163,9 +163,10 @@ public class BarksManager : Singleton<BarksManager>
 
             if(ChosenBark != null)
             {
-                // A random variation is picked here, which may differ from the one that passed the
-                // availability check.
-                ToReturn = ActionUnit.displayName + ChosenBark.LocKey + "_" + Random.Range(1, ChosenBark.AmountVariations + 1);
+                // A random variation is picked among those of the bark that passed the availability
+                // check, so one still on cooldown is not repeated.
+                List<IndividualBark> Variations = IndividualBarks.FindAll(x => x.BaseBark == ChosenBark);
+                ToReturn = Variations[Random.Range(0, Variations.Count)].LocKey;
                 // Only this variation's key goes on cooldown; others of the same bark stay
                 // available.
                 TimeStampBark(ToReturn);

@@ -10,7 +10,9 @@ public class BeginRound : GameState
     {
         public int Compare(float a, float b)
         {
-            return b.CompareTo(a);
+            // Equal values never count as the same key, so units with the same roll each keep
+            // their place, the earlier one first.
+            return a == b ? 1 : b.CompareTo(a);
         }
     }
 
@@ -35,8 +37,6 @@ public class BeginRound : GameState
 
         List<Unit> tempList = new List<Unit>();
 
-        // Keys are unique, so two units rolling the same value leave only the later one in the
-        // round.
         SortedDictionary<float, Unit> dictUnitsBySortOrder = new SortedDictionary<float, Unit>(new BeginRound.ReverseSort());
 
         foreach (Unit unit in UnitManager.Instance.GetUnits())

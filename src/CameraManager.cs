@@ -66,7 +66,7 @@ public class CameraManager : Singleton<CameraManager>
 
     public bool IsMoving()
     {
-        return virtualTrackingCamera.transform.position == lastPosition;
+        return virtualTrackingCamera.transform.position != lastPosition;
     }
 
 }

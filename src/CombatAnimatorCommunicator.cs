@@ -141,6 +141,9 @@ public class CombatAnimatorCommunicator : MonoBehaviour
     /// </summary>
     private IEnumerator HandleThisHit(AnimationEvent DataFromAnimator)
     {
+        // Cleared first so an AnimOver left over from an earlier animation cannot end the final
+        // hit's wait at once.
+        ThisAnimOver = false;
         float ThisUnitHPP = 0;
         float TargetUnitHPP = 0;
 

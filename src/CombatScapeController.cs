@@ -224,9 +224,8 @@ public class CombatScapeController : MonoBehaviour
         if(SwapEnemy)
         {
 
-            EnemyAnimator.SetFloat("HitReaction-HPPercentage",SwapEnemy.CurrentHP/SwapEnemy.GetStat(StatType.HP, true));
-
             EnemyAnimator.runtimeAnimatorController = SwapEnemy.GetClass().CombatScapeAnimationController;
+            EnemyAnimator.SetFloat("HitReaction-HPPercentage",SwapEnemy.CurrentHP/SwapEnemy.GetStat(StatType.HP, true));
             ImageScapeSPR.sprite = MapRulesCSV.FindCombatScape(SwapEnemy);
 
             // UI management
@@ -383,17 +382,14 @@ public class CombatScapeController : MonoBehaviour
 
             DamageController = HeroDamageController;
         }
-        // Set the HP float before Reset so the idle pose chosen on reset matches the unit's
-        // current HP.
-        AttackerAnimator.SetFloat("HitReaction-HPPercentage",activeUnitHPP);
-        AttackerAnimator.SetTrigger("Reset");
-
-        DefenderAnimator.SetFloat("HitReaction-HPPercentage",targetUnitHPP);
-        DefenderAnimator.SetTrigger("Reset");
-
         // Only the attacker gets its class controller here. The defender or ally gets one below,
         // according to the kind of action.
         AttackerAnimator.runtimeAnimatorController = activeUnit.GetClass().CombatScapeAnimationController;
+
+        // Set after the controller, which resets the parameters, and the HP float before Reset so
+        // the idle pose chosen on reset matches the unit's current HP.
+        AttackerAnimator.SetFloat("HitReaction-HPPercentage",activeUnitHPP);
+        AttackerAnimator.SetTrigger("Reset");
 
         SetUnitTile(activeUnit);
         // Music, pitch and relative volume always follow the acting unit's class, never the
@@ -408,6 +404,8 @@ public class CombatScapeController : MonoBehaviour
             // BG: Target in case of attack OR spell across teams
             if(((combatSequence[0].action is AttackAction)&&(IsMeleeRange))||(combatSequence[0].action is SpellAction) || (combatSequence[0].action is ItemAction)){
                 DefenderAnimator.runtimeAnimatorController = targetUnit.GetClass().CombatScapeAnimationController;
+                DefenderAnimator.SetFloat("HitReaction-HPPercentage",targetUnitHPP);
+                DefenderAnimator.SetTrigger("Reset");
 
                 // This should not happen for ally units!
                 SetUnitTile(targetUnit);
@@ -592,8 +590,12 @@ public class CombatScapeController : MonoBehaviour
                     SwapTile = targetUnit.Location.type;
 
                     // No switching sides - with AoEs and allied heals changing sides would look like a pro is playing >.>
-                    SwapEnemy = targetUnit;
-                    SwapHero = activeUnit;
+                    // The caster keeps its slot; a hostile target takes the other side, a friendly
+                    // one the ally slot.
+                    SwapHero = activeUnit.team == 0 ? activeUnit : (SpellUsed.hostile ? targetUnit : null);
+                    SwapEnemy = activeUnit.team == 0 ? (SpellUsed.hostile ? targetUnit : null) : activeUnit;
+                    if(!SpellUsed.hostile && targetUnit != activeUnit)
+                        AllyAnimator.runtimeAnimatorController = targetUnit.GetClass().CombatScapeAnimationController;
 
                     CombatScapeANM.SetTrigger("SwapRequestEnemyForSpellCasting");
                     // ANIM3
@@ -732,7 +734,7 @@ public class CombatScapeController : MonoBehaviour
                                 MyAction = BarkActionType.ItemUsedSupport;
                             }
 
-                            yield return StartCoroutine(Singleton<UserInterfaceManager>.Instance.Say(AffectedTarget, MyAction, activeUnit.displayName,  activeUnit.CurrentHP / activeUnit.GetStat(StatType.HP), RemainingHP/ AffectedTarget.GetStat(StatType.HP), 0f, Ally, UserInterfaceManager.ChatBubbleType.Combat));
+                            yield return StartCoroutine(Singleton<UserInterfaceManager>.Instance.Say(AffectedTarget, MyAction, activeUnit.displayName, RemainingHP/ AffectedTarget.GetStat(StatType.HP), activeUnit.CurrentHP / activeUnit.GetStat(StatType.HP), 0f, Ally, UserInterfaceManager.ChatBubbleType.Combat));
                         }
                     }
 

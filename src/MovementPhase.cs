@@ -54,15 +54,15 @@ public class MovementPhase : GameState
 
         }
 
-       // While the cancel walk is still going the arrow-key handling below keeps running, and it
-       // turns step sounds back on.
+       // While the cancel walk is still going neither branch runs, so the arrows cannot move the
+       // unit and step sounds stay off.
        if (cancellingMove && !unitMover.IsMoving())
        {
 
             //Entering cursor inspection when finished with cancelling; piggybacking back onto the Cursor Inspection Phase state.
             stateMachine.GetState<CursorInspection>().Enter(currentUnit);
 
-       } else
+       } else if (!cancellingMove)
        {
 
             unitMover.DoStepSound = true;

@@ -45,6 +45,8 @@ public class MusicController : MonoBehaviour
         gameObject.GetComponent<AudioSource>().volume = 0.0f;
         gameObject.GetComponent<AudioSource>().Play();
         IsFadingIn = true;
+        // A fade-out still running would otherwise turn the new track down and stop it.
+        IsFadingOut = false;
     }
 
     public void SoftStop(float TimeToFullyFade)

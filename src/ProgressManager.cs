@@ -38,9 +38,8 @@ public class ProgressManager : Singleton<ProgressManager>
 
 			unitBackup[u.name].level = u.level;
 			unitBackup[u.name].xp = u.GetExperience();
-			// Stores the list reference, not a copy, so later changes to the unit's bonuses show
-			// in the backup.
-			unitBackup[u.name].bonuses = u.bonusStats;
+			// Stores a copy, so bonuses the unit gains after the save are not kept on a restore.
+			unitBackup[u.name].bonuses = u.bonusStats.ConvertAll(x => new StatModifier { type = x.type, value = x.value });
 		}
 
 		backupInitialized = true;

@@ -43,7 +43,8 @@ public class TitleScreenScript : MonoBehaviour
 		SelectingAutoSkip,
 		SelectingGameSpeed,
 		LoadingLanguageData,
-		LanguageDoneLoading
+		LanguageDoneLoading,
+		LoadingWorldMap
 	}
 	
 	/// <summary>
@@ -181,8 +182,9 @@ public class TitleScreenScript : MonoBehaviour
 		switch(CurrentStep)
 		{
 			case TitleScreenSteps.Loading:{ 
-				// Runs on the first frame and reads LocalizationManager.instance without a null
-				// check.
+				// Waits for the localization manager, which may only come a frame later.
+				if(!bLoadedText)
+					break;
 				GameObject.Find("Label").GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue("PK_" + Languages[SelectedLanguage]);
 				CurrentStep = TitleScreenSteps.WaitingForFirstClick;
 				break;
@@ -196,10 +198,10 @@ public class TitleScreenScript : MonoBehaviour
 				break;
 			}
 			
-			// The step is never changed here, so a new LoadWorldMap coroutine starts on every
-			// frame until the scene unloads.
+			// The step moves on, so LoadWorldMap starts only once.
 			case TitleScreenSteps.LanguageDoneLoading:{ 
 				StartCoroutine(LoadWorldMap());
+				CurrentStep = TitleScreenSteps.LoadingWorldMap;
 				break;
 			}
 			

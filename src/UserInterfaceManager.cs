@@ -627,8 +627,8 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
             yield return null;
         }
 
-        InstantClose = false;
-
+        // InstantClose stays set for every other side still waiting; LetterByLetter clears it
+        // when the next line starts.
 
         if (ConfirmArrow)
         {

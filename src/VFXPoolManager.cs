@@ -23,9 +23,11 @@ public class VFXPoolManager : Singleton<VFXPoolManager>
 
     public void SpawnExplosion(MapTile MyPosition)
     {
-        // When every pooled explosion is active, Find returns null and the next line throws, so
-        // the pool must be large enough for overlapping blasts.
+        // When every pooled explosion is active, no further blast is shown, so the pool must be
+        // large enough for overlapping blasts.
         GameObject ToSpawn = FindAFreeExplosion();
+        if (!ToSpawn)
+            return;
         ToSpawn.transform.SetPositionAndRotation(MyPosition.transform.position, MyPosition.transform.rotation);
         // An explosion counts as free again once it is deactivated.
         ToSpawn.SetActive(true);

@@ -106,8 +106,11 @@ public class XPIndicatorScript : MonoBehaviour
         // Index 0 is the newline already set as the label text, so it is skipped.
         LUPProgress = 1;
         LUPTimeSinceLastTick = Time.time;
-        LUPVisible = true;
+        LUPVisible = Details.Length > 1;
         StatUpText.SetActive(true);
+        // With nothing to reveal the label hides at once, as at the end of a reveal.
+        if (!LUPVisible)
+            StatUpText.GetComponent<Animator>().SetTrigger("Hide");
     }
 
     /// <summary>

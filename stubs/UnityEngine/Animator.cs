@@ -109,6 +109,8 @@ namespace UnityEngine
             get => _controller;
             set
             {
+                // As in the engine, a new controller starts again from its default parameters.
+                if (value != _controller) { floats.Clear(); bools.Clear(); triggers.Clear(); }
                 _controller = value;
                 stateName = null;
                 stateTime = 0f;

@@ -157,7 +157,13 @@ public class AbilityTests : EngineTest
 			Assert.Equal("Might", Text("CrossMenuDescription"));
 			Press("Submit");
 			Press("Submit");
-			Assert.True(Until(() => State() == "ResolveCombatRound"));
+			// Each further target of the buff is shown in the ally slot; the enemy side stays empty.
+			Assert.True(Until(() => State() == "ShowCombatScape"));
+			CombatScapeController scape = UnityEngine.Object.FindObjectOfType<CombatScapeController>();
+			Animator enemySide = GameObject.Find("Enemy").GetComponent<Animator>();
+			bool enemyShown = false;
+			Assert.True(Until(() => { enemyShown |= enemySide.runtimeAnimatorController != scape.EmptyEnemyController; return State() == "ResolveCombatRound"; }));
+			Assert.False(enemyShown);
 			Assert.Equal("+30 XP", GameObject.Find("XPGainText").GetComponent<TMPro.TextMeshPro>().text);
 			if (round == 4) break;
 			Assert.Equal((1, 30 * round), (varun.level, varun.GetExperience()));
@@ -187,6 +193,10 @@ public class AbilityTests : EngineTest
 		Assert.True(Until(() => statUp.text.EndsWith("Spell: Regen")));
 		Assert.True(Until(() => State() == "MovementPhase"));
 		Assert.NotEqual("Varun", Text("HeroName"));
+		// A level-up with nothing to list hides its text at once.
+		XPIndicatorScript indicator = UnityEngine.Object.FindObjectOfType<XPIndicatorScript>();
+		indicator.ShowLevelIncrease();
+		Assert.True(Until(() => indicator.DoneAllAnimations(), 5f));
 		NoExceptions();
 	}
 
@@ -394,6 +404,7 @@ public class AbilityTests : EngineTest
 						new Bark { LocKey = "TurnHurt", BarkType = BarkActionType.MyTurn, SelfHPCondition = 0.25f },
 						new Bark { LocKey = "Attack", BarkType = BarkActionType.Attack },
 						new Bark { LocKey = "AttackFoe", BarkType = BarkActionType.Attack, ActionTypeDetails = "Foe", Cooldown = 1f },
+						new Bark { LocKey = "Hype", BarkType = BarkActionType.Hype, AmountVariations = 2, Cooldown = 1f },
 					},
 				},
 			};
@@ -409,5 +420,10 @@ public class AbilityTests : EngineTest
 		Assert.Equal("?TesterAttack_1", manager.GetBark(unit, BarkActionType.Attack, "Foe"));
 		Assert.Equal("?TesterAttack_1", manager.GetBark(unit, BarkActionType.Attack, "Other"));
 		Assert.StartsWith("?No matching line found.", manager.GetBark(unit, BarkActionType.Counter));
+		// Of two wordings, the one still cooling down is not picked again.
+		UnityEngine.Random.State = new MiddleRandom();
+		Assert.Equal("?TesterHype_2", manager.GetBark(unit, BarkActionType.Hype));
+		Assert.Equal("?TesterHype_1", manager.GetBark(unit, BarkActionType.Hype));
+		UnityEngine.Random.State = new System.Random();
 	}
 }

@@ -88,6 +88,13 @@ public class BattleTests : EngineTest
 		Assert.Equal((3, 21), Where("Surion"));
 		Assert.DoesNotContain(Get("Paimon"), UnitManager.Instance.GetUnits());
 		Assert.True(Playing("Map_Music"));
+		// A fade-in cancels a fade-out still running.
+		MusicController music = GameObject.Find("Map_Music").GetComponent<MusicController>();
+		music.SoftStop(1f);
+		Seconds(0.5f);
+		music.SoftStart(1f);
+		Seconds(2f);
+		Assert.True(Playing("Map_Music") && music.FadeOver());
 		NoExceptions();
 	}
 
@@ -117,6 +124,22 @@ public class BattleTests : EngineTest
 		turns.Sort();
 		Assert.Equal(new[] { "Leela", "Surion", "Varun" }, turns);
 		Assert.True(Until(() => State() == "AiDoMove"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void UnitsOfTheSameAgilityEachKeepTheirTurn()
+	{
+		Load();
+		foreach (Unit unit in UnitManager.Instance.GetUnits())
+			if (unit.name != "Amreen") Scenes.SetAbilityStat(unit, StatType.Agility, 0f);
+		SkipIntro();
+		Press("Submit");
+		Stick("Vertical", -1f);
+		Press("Submit");
+		Press("Submit");
+		Assert.True(NextTurn());
+		Assert.Equal("Varun", Text("HeroName"));
 		NoExceptions();
 	}
 
@@ -174,6 +197,9 @@ public class BattleTests : EngineTest
 		SkipIntro();
 		TakeDefault();
 		Assert.True(Until(() => State() == "ShowCombatScape"));
+		// Both sides start from their HP pose, set after their class controllers.
+		Animator heroSide = GameObject.Find("Hero").GetComponent<Animator>(), enemySide = GameObject.Find("Enemy").GetComponent<Animator>();
+		Assert.Equal((1f, 1f), (heroSide.GetFloat("HitReaction-HPPercentage"), enemySide.GetFloat("HitReaction-HPPercentage")));
 		Assert.True(Until(() => Text("EnemyHP") == "  6/ 12"));
 		Assert.True(Until(() => State() == "ResolveCombatRound"));
 		Assert.Equal(6f, Get("Urayuran Captain").CurrentHP);
@@ -182,6 +208,18 @@ public class BattleTests : EngineTest
 		Assert.Contains("Debug.Log: AttackHit! Urayuran Captain hits Amreen for 4 damage.", Log);
 		Assert.Equal("+10 XP", UnityEngine.Object.FindObjectOfType<XPIndicatorScript>().XPGainText.GetComponent<TMPro.TextMeshPro>().text);
 		Assert.True(NextTurn());
+		// A final hit waits for its own animation's end, not for one left from before.
+		UnityEngine.Random.State = new FixedRandom(1f);
+		CombatAnimatorCommunicator hero = GameObject.Find("Hero").GetComponent<CombatAnimatorCommunicator>();
+		CombatScapeController scape = UnityEngine.Object.FindObjectOfType<CombatScapeController>();
+		hero.AnimOver();
+		scape.CurrentStepOver = false;
+		hero.HitEvent(new AnimationEvent { intParameter = -1 });
+		Seconds(1f);
+		Assert.False(scape.CurrentStepOver);
+		hero.AnimOver();
+		Seconds(0.6f);
+		Assert.True(scape.CurrentStepOver);
 		NoExceptions();
 	}
 
@@ -239,6 +277,10 @@ public class BattleTests : EngineTest
 		Assert.False(Visible("HeroWindow"));
 		Stick("Vertical", 1f);
 		Assert.Equal("Grass", Text("TerrainName"));
+		// The camera is still until it is put somewhere else.
+		Assert.False(CameraManager.Instance.IsMoving());
+		CameraManager.Instance.SetLocation(Get("Varun").transform);
+		Assert.True(CameraManager.Instance.IsMoving());
 		NoExceptions();
 	}
 
@@ -282,6 +324,11 @@ public class BattleTests : EngineTest
 		// The player's units come back as they were, the enemies as the scene makes them.
 		Assert.Equal(progress, Progress());
 		Assert.Equal((16f, 1), (Get("Amreen").CurrentHP, Get("Urayuran Captain").level));
+		// The saved state is a copy: a bonus gained after the save is gone on a restore.
+		ProgressManager.Instance.SaveState();
+		Get("Amreen").ModifyBonusStat(StatType.Attack, 1f);
+		ProgressManager.Instance.RestoreState();
+		Assert.Empty(Get("Amreen").bonusStats);
 		NoExceptions();
 	}
 
@@ -453,5 +500,20 @@ public class BattleTests : EngineTest
 		script.Tick();
 		Assert.Equal(new[] { "a", "b", "skipped c" }, notes);
 		Assert.False(script.IsActive());
+	}
+
+	[Fact]
+	public void AnExplosionTakesAFreeOneFromThePool()
+	{
+		MapTile tile = Scenes.TileGrid(2, 1, (x, y) => Scenes.TerrainAsset("Field", 0f, 1f))[1, 0];
+		VFXPoolManager pool = new GameObject("VFXPoolManager").AddComponent<VFXPoolManager>();
+		GameObject blast = new GameObject("Explosion");
+		pool.ExplosionObjects = new List<GameObject> { blast };
+		pool.SpawnExplosion(tile);
+		Assert.NotEqual(tile.transform.position, blast.transform.position);
+		blast.SetActive(false);
+		pool.SpawnExplosion(tile);
+		Assert.True(blast.activeSelf);
+		Assert.Equal(tile.transform.position, blast.transform.position);
 	}
 }
