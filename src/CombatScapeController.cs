@@ -592,8 +592,9 @@ public class CombatScapeController : MonoBehaviour
                     // No switching sides - with AoEs and allied heals changing sides would look like a pro is playing >.>
                     // The caster keeps its slot; a hostile target takes the other side, a friendly
                     // one the ally slot.
-                    SwapHero = activeUnit.team == 0 ? activeUnit : (SpellUsed.hostile ? targetUnit : null);
-                    SwapEnemy = activeUnit.team == 0 ? (SpellUsed.hostile ? targetUnit : null) : activeUnit;
+                    Unit OtherSide = SpellUsed.hostile ? targetUnit : null;
+                    SwapHero = activeUnit.team == 0 ? activeUnit : OtherSide;
+                    SwapEnemy = activeUnit.team == 0 ? OtherSide : activeUnit;
                     if(!SpellUsed.hostile && targetUnit != activeUnit)
                         AllyAnimator.runtimeAnimatorController = targetUnit.GetClass().CombatScapeAnimationController;
 

@@ -148,6 +148,8 @@ public class AbilityTests : EngineTest
 	{
 		Battle("Varun");
 		Unit varun = Get("Varun");
+		CombatScapeController scape = UnityEngine.Object.FindObjectOfType<CombatScapeController>();
+		Animator enemySide = GameObject.Find("Enemy").GetComponent<Animator>();
 		// Each round Varun casts Might on himself, Amreen and Lhinn; Amreen's Ether gives him the MP
 		// for the third and fourth casts, the others defend.
 		for (int round = 1; ; round++)
@@ -159,8 +161,6 @@ public class AbilityTests : EngineTest
 			Press("Submit");
 			// Each further target of the buff is shown in the ally slot; the enemy side stays empty.
 			Assert.True(Until(() => State() == "ShowCombatScape"));
-			CombatScapeController scape = UnityEngine.Object.FindObjectOfType<CombatScapeController>();
-			Animator enemySide = GameObject.Find("Enemy").GetComponent<Animator>();
 			bool enemyShown = false;
 			Assert.True(Until(() => { enemyShown |= enemySide.runtimeAnimatorController != scape.EmptyEnemyController; return State() == "ResolveCombatRound"; }));
 			Assert.False(enemyShown);
