@@ -273,7 +273,7 @@ public class CombatScapeController : MonoBehaviour
     {
         Sprite displayTile = null;
 
-        if(unit.team == 0){
+        if(unit.team == Unit.Team.Player){
             displayTile = MapRulesGTV.FindUnitGroundTile(unit);
 
             if(!Ally){
@@ -359,7 +359,7 @@ public class CombatScapeController : MonoBehaviour
         AllyGroundTileSPR.sprite = null;
 
         // Let's initialize.
-        if(activeUnit.team == 0){
+        if(activeUnit.team == Unit.Team.Player){
             AttackerAnimator = HeroAnimator;
             DefenderAnimator = EnemyAnimator;
 
@@ -450,7 +450,7 @@ public class CombatScapeController : MonoBehaviour
 
         // CHAT: Rounding up. (Either "firstStrikeAt/Defend", "CastedOffensiveSpell/CastedOn", or "CastSupportSpell/CastedOnSupport" if html)
         if(combatSequence[0].action is AttackAction){
-            if(combatSequence[0].unit.team == 0){
+            if(combatSequence[0].unit.team == Unit.Team.Player){
                 if(RandomBarkChance <= 0.3f){
                     yield return StartCoroutine(Singleton<UserInterfaceManager>.Instance.Say(combatSequence[0].unit, BarkActionType.Attack, targetUnit.displayName, activeUnit.CurrentHP / activeUnit.GetStat(StatType.HP), combatSequence[0].target.CurrentHP / combatSequence[0].target.GetStat(StatType.HP), 0f, false, UserInterfaceManager.ChatBubbleType.Combat));
                 }
@@ -516,7 +516,7 @@ public class CombatScapeController : MonoBehaviour
         if(combatSequence[0].action is SpellAction || combatSequence[0].action is ItemAction){
 
             // Initialize SpellVFXHandler on target logic.
-            if(activeUnit.team == 0){
+            if(activeUnit.team == Unit.Team.Player){
                 // Player actions on another unit route healing visuals to the ally slot;
                 // self-targeted ones go to the hero slot. Enemy actions always use the enemy
                 // number controller.
@@ -593,8 +593,8 @@ public class CombatScapeController : MonoBehaviour
                     // The caster keeps its slot; a hostile target takes the other side, a friendly
                     // one the ally slot.
                     Unit OtherSide = SpellUsed.hostile ? targetUnit : null;
-                    SwapHero = activeUnit.team == 0 ? activeUnit : OtherSide;
-                    SwapEnemy = activeUnit.team == 0 ? OtherSide : activeUnit;
+                    SwapHero = activeUnit.team == Unit.Team.Player ? activeUnit : OtherSide;
+                    SwapEnemy = activeUnit.team == Unit.Team.Player ? OtherSide : activeUnit;
                     if(!SpellUsed.hostile && targetUnit != activeUnit)
                         AllyAnimator.runtimeAnimatorController = targetUnit.GetClass().CombatScapeAnimationController;
 
@@ -633,7 +633,7 @@ public class CombatScapeController : MonoBehaviour
                         AffectedAnimator = AttackerAnimator;
                         Hostile = false;
 
-                        if(activeUnit.team == 0){
+                        if(activeUnit.team == Unit.Team.Player){
                             AffectedDamageController = HeroDamageController;
                         }else{
                             AffectedDamageController = EnemyDamageController;
@@ -798,7 +798,7 @@ public class CombatScapeController : MonoBehaviour
                         SwapImage = MapRulesCSV.FindCombatScape(Action.unit);
                         SwapTile = Action.unit.Location.type;
 
-                        if(Action.unit.team == 0){
+                        if(Action.unit.team == Unit.Team.Player){
                             SwapHero = Action.unit;
                             SwapEnemy = null;
                             CombatScapeANM.SetTrigger("SwapRequestForArcheryToHero");
@@ -812,7 +812,7 @@ public class CombatScapeController : MonoBehaviour
                     }
                 }
 
-                if(Action.unit.team == 0){
+                if(Action.unit.team == Unit.Team.Player){
                     AttackerAnimator = HeroAnimator;
                     // The communicator gets the damage dealt before this hit. The hit's potency is
                     // added to the total only afterwards, so moving the += above this call would
@@ -848,7 +848,7 @@ public class CombatScapeController : MonoBehaviour
                     SwapImage = MapRulesCSV.FindCombatScape(Action.target);
                     SwapTile = Action.target.Location.type;
 
-                    if(Action.unit.team == 0){
+                    if(Action.unit.team == Unit.Team.Player){
                         SwapHero = null;
                         SwapEnemy = Action.target;
                     }else{
@@ -886,7 +886,7 @@ public class CombatScapeController : MonoBehaviour
                         AttackSCR.ThisAnimOver = false;
 
                         // Well, yes. Someone hasto play the critical hit 'videos'.
-                        if(Action.unit.team == 0){
+                        if(Action.unit.team == Unit.Team.Player){
                             // A critical hit also focuses the scene camera on the attacker's side.
                             CombatScapeANM.SetTrigger("FocusOnHero");
                         }else{

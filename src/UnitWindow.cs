@@ -111,7 +111,7 @@ public class UnitWindow : MonoBehaviour
 		{
 			return true;
 		}
-		else if(teamWindow == 1 && team != 0)
+		else if(teamWindow == 1 && team != Unit.Team.Player)
 		{
 			return true;
 		}

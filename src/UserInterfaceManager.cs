@@ -143,7 +143,7 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
     {
         // Team 0 speaks through the hero or ally bubble, depending on Ally. Every other team
         // speaks through the enemy bubble.
-        if (TalkingUnit.team == 0)
+        if (TalkingUnit.team == Unit.Team.Player)
         {
             if (!Ally)
             {
@@ -298,7 +298,7 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
         ThingToSay = BarksManager.Instance.GetBark(TalkingUnit, TypeOfBark, ActionTypeDetails, SelfHPPercentage, TargetHPPercentage);
 
 
-        if (TalkingUnit.team == 0)
+        if (TalkingUnit.team == Unit.Team.Player)
         {
             if (!Ally)
             {
@@ -376,11 +376,11 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
 
         fastForward = false;
 
-        if (TalkingUnit.team == 0 && !Ally)
+        if (TalkingUnit.team == Unit.Team.Player && !Ally)
         {
             HerochatBubbleActive = true;
         }
-        else if (TalkingUnit.team == 0 && Ally)
+        else if (TalkingUnit.team == Unit.Team.Player && Ally)
         {
             AllychatBubbleActive = true;
         }
@@ -402,7 +402,7 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
         }
 
         //Detect who says it
-        if (TalkingUnit.team == 0)
+        if (TalkingUnit.team == Unit.Team.Player)
         {
             if (!Ally)
             {
@@ -528,11 +528,11 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
 
 
 
-        if (TalkingUnit.team == 0 && !Ally)
+        if (TalkingUnit.team == Unit.Team.Player && !Ally)
         {
             HerochatBubbleActive = false;
         }
-        else if (TalkingUnit.team == 0 && Ally)
+        else if (TalkingUnit.team == Unit.Team.Player && Ally)
         {
             AllychatBubbleActive = false;
         }
