@@ -120,9 +120,9 @@ public class AiChooseAction : GameState
                 RandomMove = TOI;
             }
 
-            List<MapTile> score = Pathfinding.GetTargetRange(tile, currentUnit.GetBasicAttack().minRange, currentUnit.GetBasicAttack().maxRange);
+            List<MapTile> attackRange = Pathfinding.GetTargetRange(tile, currentUnit.GetBasicAttack().minRange, currentUnit.GetBasicAttack().maxRange);
 
-            foreach (MapTile attackTile in score)
+            foreach (MapTile attackTile in attackRange)
             {
                 currentTarget = attackTile.GetUnit();
                 if (currentTarget != null && currentTarget.team != currentUnit.team)

@@ -29,19 +29,19 @@ public class AnimatorAudioControlScript : MonoBehaviour
     /// </summary>
     private void PlayAudioSource(AnimationEvent DataFromAnimator)
     {
-        float Pitch = 1.0f - ((float)DataFromAnimator.intParameter/10.0f);
-        float PitchDeviation = UnityEngine.Random.Range(Pitch - DataFromAnimator.floatParameter, Pitch + DataFromAnimator.floatParameter);
+        float Pitch = 1.0f - (DataFromAnimator.intParameter/10.0f);
+        float RandomizedPitch = UnityEngine.Random.Range(Pitch - DataFromAnimator.floatParameter, Pitch + DataFromAnimator.floatParameter);
         // A non-empty name selects a scene object whose source restarts with Play. An empty name
         // plays this object's clip as a one-shot, so repeated events overlap.
         if (DataFromAnimator.stringParameter.Length > 0)
         {           
             AudioSource Source = GameObject.Find(DataFromAnimator.stringParameter).GetComponent<AudioSource>();
-            Source.pitch = PitchDeviation;
+            Source.pitch = RandomizedPitch;
             Source.Play();
         }
         else
         {
-            MyAS.pitch = PitchDeviation;
+            MyAS.pitch = RandomizedPitch;
             MyAS.PlayOneShot(MyAS.clip, MyAS.volume);
         }
         

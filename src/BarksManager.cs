@@ -67,15 +67,15 @@ public class BarksManager : Singleton<BarksManager>
             {
                 for(int z = 0; z < B.AmountVariations; z++)
                 {
-                    IndividualBark Temp = new IndividualBark();
+                    IndividualBark Variation = new IndividualBark();
                     // Keys are built as name, bark key, underscore and a variation from 1, e.g.
                     // variation index 0 becomes "_1".
-                    Temp.LocKey = UV.Unit_DisplayName + B.LocKey + "_" + (z + 1);
-                    Temp.Unit_DisplayName = UV.Unit_DisplayName;
-                    Temp.BaseBark = B;
+                    Variation.LocKey = UV.Unit_DisplayName + B.LocKey + "_" + (z + 1);
+                    Variation.Unit_DisplayName = UV.Unit_DisplayName;
+                    Variation.BaseBark = B;
                     // -1 makes every bark available at once, since Time.time starts at 0.
-                    Temp.TimeBeforeAvailable = -1;
-                    ListOfAllBarks.Add(Temp);
+                    Variation.TimeBeforeAvailable = -1;
+                    ListOfAllBarks.Add(Variation);
                 }
             }
         }
@@ -83,14 +83,12 @@ public class BarksManager : Singleton<BarksManager>
         bReady = true;
     }
 
-    public List<IndividualBark> ListOfAvailableBarks(string UnitName, BarkActionType BAT, string ATD = "")
+    public List<IndividualBark> ListOfAvailableBarks(string UnitName, BarkActionType BAT, string ActionTypeDetails = "")
     {
-        List<IndividualBark> ToReturn = null;
-        ToReturn = ListOfAllBarks.FindAll(x => x.Unit_DisplayName == UnitName
-                                            && x.BaseBark.BarkType == BAT
-                                            && x.TimeBeforeAvailable <= Time.time
-                                            && (x.BaseBark.ActionTypeDetails == string.Empty || x.BaseBark.ActionTypeDetails == ATD));
-        return ToReturn;
+        return ListOfAllBarks.FindAll(x => x.Unit_DisplayName == UnitName
+                                        && x.BaseBark.BarkType == BAT
+                                        && x.TimeBeforeAvailable <= Time.time
+                                        && (x.BaseBark.ActionTypeDetails == string.Empty || x.BaseBark.ActionTypeDetails == ActionTypeDetails));
     }
 
     public void TimeStampBark(string receivedLocKey)
@@ -173,11 +171,10 @@ public class BarksManager : Singleton<BarksManager>
             }
             else
             {
-                string Temp = string.Empty;
-                Temp = System.Enum.GetName(typeof(BarkActionType), BAT);
+                string BarkTypeName = System.Enum.GetName(typeof(BarkActionType), BAT);
                 // The fallback text is itself passed through localization and comes back with the
                 // debug prefix if it is not a key.
-                ToReturn = "No matching line found.\nGetBark(" + ActionUnit.displayName + ",\n" + Temp + ",\n" + ActionTypeDetails +", " + ConvertedSelfHPCondition +", "+ ConvertedTargetHPCondition+")";
+                ToReturn = "No matching line found.\nGetBark(" + ActionUnit.displayName + ",\n" + BarkTypeName + ",\n" + ActionTypeDetails +", " + ConvertedSelfHPCondition +", "+ ConvertedTargetHPCondition+")";
             }
         }
         else

@@ -35,9 +35,9 @@ public class BeginRound : GameState
             return;
         }
 
-        List<Unit> tempList = new List<Unit>();
+        List<Unit> turnOrder = new List<Unit>();
 
-        SortedDictionary<float, Unit> dictUnitsBySortOrder = new SortedDictionary<float, Unit>(new BeginRound.ReverseSort());
+        SortedDictionary<float, Unit> dictUnitsBySortOrder = new SortedDictionary<float, Unit>(new ReverseSort());
 
         foreach (Unit unit in UnitManager.Instance.GetUnits())
         {
@@ -47,9 +47,9 @@ public class BeginRound : GameState
 
         foreach (KeyValuePair<float, Unit> item in dictUnitsBySortOrder)
         {
-            tempList.Add(item.Value);
+            turnOrder.Add(item.Value);
         }
 
-        stateMachine.GetState<NextTurn>().Enter(tempList);
+        stateMachine.GetState<NextTurn>().Enter(turnOrder);
     }
 }

@@ -56,7 +56,7 @@ public class CameraManager : Singleton<CameraManager>
     {
         objectToTrack = null;
         // Only the tracker moves here, and the virtual camera follows it to the new spot.
-        cameraTarget.transform.position = new Vector3(trans.position.x, trans.position.y, trans.position.z);
+        cameraTarget.position = trans.position;
     }
 
     public void SetTracking(Transform trans)

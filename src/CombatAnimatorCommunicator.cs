@@ -144,12 +144,10 @@ public class CombatAnimatorCommunicator : MonoBehaviour
         // Cleared first so an AnimOver left over from an earlier animation cannot end the final
         // hit's wait at once.
         ThisAnimOver = false;
-        float ThisUnitHPP = 0;
-        float TargetUnitHPP = 0;
 
         // HP as a fraction of max, e.g. 30 of 120 gives 0.25.
-        ThisUnitHPP = (ThisUnit.CurrentHP) / (ThisUnit.GetStat(StatType.HP, true));
-        TargetUnitHPP = (TargetUnit.CurrentHP) / (TargetUnit.GetStat(StatType.HP, true));
+        float ThisUnitHPP = ThisUnit.CurrentHP / ThisUnit.GetStat(StatType.HP, true);
+        float TargetUnitHPP = TargetUnit.CurrentHP / TargetUnit.GetStat(StatType.HP, true);
         float RandomBarkChance = UnityEngine.Random.Range(0.0f, 1.0f);
 
         if(CombatScapeCTR.CurrentAttackBlocked == true)
@@ -221,7 +219,7 @@ public class CombatAnimatorCommunicator : MonoBehaviour
                 CombatScapeAnimator.SetTrigger("Screenshake_Light");
 
                 // This hit's share is rounded to whole damage, e.g. 23 × 0.5 = 11.5 gives 12.
-                float DamageFromThisHit = Mathf.Max((float)(Mathf.RoundToInt(DamageTaken * DataFromAnimator.floatParameter)), 0.0f);
+                float DamageFromThisHit = Mathf.Max(Mathf.RoundToInt(DamageTaken * DataFromAnimator.floatParameter), 0.0f);
                 DamageDealtSoFar += DamageFromThisHit;
 
                 TrueDamageDealtSoFar += DamageFromThisHit;
@@ -274,9 +272,9 @@ public class CombatAnimatorCommunicator : MonoBehaviour
 
     public void TransitArchery(AnimationEvent DataFromAnimator)
     {
-        StartCoroutine(HandleTranistArchery(DataFromAnimator));
+        StartCoroutine(HandleTransitArchery(DataFromAnimator));
     }
-    private IEnumerator HandleTranistArchery(AnimationEvent DataFromAnimator)
+    private IEnumerator HandleTransitArchery(AnimationEvent DataFromAnimator)
     {
         // Cleared first so an AnimOver left over from an earlier animation cannot end this wait at
         // once.
