@@ -19,11 +19,11 @@ public class CursorInspection : GameState
     {
         if (Input.GetButtonDown("Submit"))
         {
-            Unit tU = cursor.Location.location.GetUnit();
-            if (tU)
+            Unit unitAtCursor = cursor.Location.location.GetUnit();
+            if (unitAtCursor)
             {
                 GameplayManager.Instance.commandSubmitted.Play();
-                stateMachine.GetState<ViewStatus>().Enter(tU);
+                stateMachine.GetState<ViewStatus>().Enter(unitAtCursor);
                 return;
             }
             else
@@ -35,10 +35,10 @@ public class CursorInspection : GameState
         if (Input.GetButtonDown("Cancel"))
         {
             // currentUnit must have been set by some earlier Enter with a non-null unit.
-            Location cLocation = currentUnit.GetComponent<Location>();
+            Location unitLocation = currentUnit.GetComponent<Location>();
 
             // Cursor goes back to the active unit before leaving.
-            cursor.Location.MoveTo(cLocation.location);
+            cursor.Location.MoveTo(unitLocation.location);
             
             this.stateMachine.GetState<MovementPhase>().Enter(null);
             return;
@@ -99,11 +99,11 @@ public class CursorInspection : GameState
         }
 
         cursor = GameplayManager.Instance.Cursor;
-        Location cLocation = currentUnit.GetComponent<Location>();
+        Location unitLocation = currentUnit.GetComponent<Location>();
 
         if (unit)
         {
-            cursor.Location.SetLocation(cLocation.location);
+            cursor.Location.SetLocation(unitLocation.location);
         }
 
         CameraManager.Instance.SetTracking(cursor.Location.transform);

@@ -32,9 +32,9 @@ public class DifficultySwapperScript : MonoBehaviour
             // needs one entry per language.
             gameObject.GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue(MyTitleScreen.GetOffsetDifficulty(Offset) + "_" + MyTitleScreen.GetCurrentLanguage());
 
-            TMPro.TextMeshProUGUI barf = gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+            TMPro.TextMeshProUGUI descriptionText = gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>();
 
-            barf.text = MyTitleScreen.GetOffsetDifficultyDesc(Offset);
+            descriptionText.text = MyTitleScreen.GetOffsetDifficultyDesc(Offset);
         }
     }
 }

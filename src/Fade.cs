@@ -16,10 +16,9 @@ public class Fade : MonoBehaviour
     private int SO_ENTIRE_SCREEN = 32767;
 
     /// <summary>
-    /// Alpha change per second, not per frame; 1 / fadeTime, so a 0.5 second fade moves 2 per
-    /// second.
+    /// Alpha change per second: 1 / fadeTime, so a 0.5 second fade moves 2 per second.
     /// </summary>
-    private float fadeAmoutPerFrame = 1.0f;
+    private float fadeAmountPerSecond = 1.0f;
 
 
     void Awake()
@@ -33,7 +32,7 @@ public class Fade : MonoBehaviour
     {
         if (fadeTarget != cg.alpha)
         {
-            cg.alpha = Mathf.MoveTowards(cg.alpha, fadeTarget, fadeAmoutPerFrame * Time.deltaTime);
+            cg.alpha = Mathf.MoveTowards(cg.alpha, fadeTarget, fadeAmountPerSecond * Time.deltaTime);
         }
     }
 
@@ -61,7 +60,7 @@ public class Fade : MonoBehaviour
         else
         {
             fadeTarget = 1 - Mathf.Clamp01(screenAlpha);
-            fadeAmoutPerFrame = 1 / fadeTimeInSeconds;
+            fadeAmountPerSecond = 1 / fadeTimeInSeconds;
         }
     }
 

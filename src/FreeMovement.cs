@@ -49,13 +49,13 @@ public class FreeMovement : GameState {
             if (Time.time - lastHitCancel < .5f) {
                 // Only the intro can be skipped this way. If it is no longer in the system, a
                 // double press does nothing.
-                var skipBorderEvent = scriptedEventSystem.GetScriptedEvent("VillageIntro");
-                if (skipBorderEvent != null) {
+                var introEvent = scriptedEventSystem.GetScriptedEvent("VillageIntro");
+                if (introEvent != null) {
                     // Fast-forward is switched on and open chat is closed before Skip, so no
                     // dialogue window stays on screen after the skip.
                     Singleton<UserInterfaceManager>.Instance.fastForward = true;
                     Singleton<UserInterfaceManager>.Instance.InstantCloseAllChat();
-                    skipBorderEvent.Skip();
+                    introEvent.Skip();
                 }
             }
             // This is updated on every press, skipped or not. A third quick press is therefore

@@ -21,8 +21,8 @@ public static class Highlighter
             }
 
             // Create highlight
-            GameObject high = MonoBehaviour.Instantiate(GameplayManager.Instance.highlightPrefab, t.transform);
-            highlights.Add(t, high);
+            GameObject highlight = MonoBehaviour.Instantiate(GameplayManager.Instance.highlightPrefab, t.transform);
+            highlights.Add(t, highlight);
         }
     }
 

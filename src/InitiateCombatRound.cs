@@ -53,7 +53,7 @@ public class InitiateCombatRound : GameState
 
             // The stat is read as a percentage, so a chance of 25 gives a double attack about one
             // time in four.
-            bool defenderDoubleAttacked = Random.value < (activeUnit.GetStat(StatType.DoubleAttackChance)) / 100 ? true : false;
+            bool defenderDoubleAttacked = Random.value < activeUnit.GetStat(StatType.DoubleAttackChance) / 100;
 
             int attackRounds = defenderDoubleAttacked ? 2 : 1;
             // True while the current swing is the original attacker's opening swing of that attack
@@ -379,8 +379,7 @@ public class InitiateCombatRound : GameState
 
         if (defender.GetClass().IsSurvivor)
         {
-            // HP ratio is computed as written; the survivor doubles dodge at or below half HP and
-            // triples it at or below a quarter.
+            // The survivor doubles dodge at or below half HP and triples it at or below a quarter.
             if (defender.CurrentHP / defender.GetStat(StatType.HP) <= 0.25f)
             {
                 dodgeChance *= 3;

@@ -101,7 +101,7 @@ public class IntroCutscene : GameState
         scriptedEvents.Add(new ActivateUnit(amreen,true));
         scriptedEvents.Add(new ActivateUnit(leela,true));
         scriptedEvents.Add(new ActivateUnit(varun, true));
-        // The three units walk in step; the numbers here are left as they are passed.
+        // Amreen and Varun walk in step.
         scriptedEvents.Add(new NavigateUnit(amreen, 0, -8, 1));
         scriptedEvents.Add(new NavigateUnit(varun, 0, -8, 1));
 

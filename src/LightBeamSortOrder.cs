@@ -33,7 +33,7 @@ public class LightBeamSortOrder : MonoBehaviour
         
         // At y of 1 or higher the beam draws with the close order (31 by default), below that with
         // the far order (16).
-        if (gameObject.transform.transform.position.y>=1)
+        if (transform.position.y>=1)
         {
             SprRen.sortingOrder = SortOrderClose;
         }

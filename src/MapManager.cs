@@ -63,9 +63,9 @@ public class MapManager : Singleton<MapManager>
         List<MapTile> list = new List<MapTile>();
 
         // Populate List with MapTiles
-        foreach (GameObject objact in GameObject.FindGameObjectsWithTag("Terrain"))
+        foreach (GameObject tileObject in GameObject.FindGameObjectsWithTag("Terrain"))
         {
-            MapTile mt = objact.GetComponent<MapTile>();
+            MapTile mt = tileObject.GetComponent<MapTile>();
             if (mt)
             {
                 list.Add(mt);
@@ -91,19 +91,19 @@ public class MapManager : Singleton<MapManager>
                 Debug.Log("Tile Misalignment at " + pos);
             }
         }
-        List<Vector2> bUsed = new List<Vector2>();
+        List<Vector2> usedPositions = new List<Vector2>();
         for (int i = 0; i < list.Count; i++)
         {
             Vector2 pos2d = new Vector2(list[i].transform.position.x, list[i].transform.position.z);
             // Overlaps are only logged; the later tile in the list overwrites the earlier one in
             // the grid.
-            if (bUsed.Contains(pos2d))
+            if (usedPositions.Contains(pos2d))
             {
                 Debug.Log("Tile Overlap Detected at " + pos2d);
             }
             else
             {
-                bUsed.Add(pos2d);
+                usedPositions.Add(pos2d);
             }
         }
 

@@ -51,9 +51,9 @@ public class SwapperScript : MonoBehaviour
             gameObject.GetComponent<Text>().text = LocalizationManager.instance.GetLocalizedValue(MyTitleScreen.GetOffsetDifficulty(Offset) + "_" + MyTitleScreen.GetCurrentLanguage());
 
             // Needs a TextMeshPro child; without one this line throws.
-            TMPro.TextMeshProUGUI barf = gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+            TMPro.TextMeshProUGUI descriptionText = gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>();
 
-            barf.text = MyTitleScreen.GetOffsetDifficultyDesc(Offset);
+            descriptionText.text = MyTitleScreen.GetOffsetDifficultyDesc(Offset);
         }
     }
 

@@ -20,15 +20,12 @@ namespace CombatSequence
         /// </summary>
         public Action childAction;
 
-        /// <summary>
-        /// The damage argument is stored as potency.
-        /// </summary>
-        public Action(Unit unit, Unit target, UnitAction action, float damage, Result result, bool combatscapeIgnore = false, bool lethal = false)
+        public Action(Unit unit, Unit target, UnitAction action, float potency, Result result, bool combatscapeIgnore = false, bool lethal = false)
         {
             this.unit = unit;
             this.target = target;
             this.action = action;
-            this.potency = damage;
+            this.potency = potency;
             this.result = result;
             this.combatscapeIgnore = combatscapeIgnore;
             this.lethal = lethal;
