@@ -15,10 +15,10 @@ public class PathNode
     /// <summary>
     /// remainingRange is the movement left on reaching this tile; parent links back along the path.
     /// </summary>
-    public PathNode(float range, MapTile mn, PathNode parent = null)
+    public PathNode(float range, MapTile tile, PathNode parent = null)
     {
         remainingRange = range;
-        mapTile = mn;
+        mapTile = tile;
         this.parent = parent;
     }
     

@@ -112,8 +112,6 @@ public static class Pathfinding
         // open list.
         List<PathNode> visited = new List<PathNode>();
         List<PathNode> opened = new List<PathNode>();
-        // Never assigned, so reaching the end of the loop always returns null, meaning no path.
-        PathNode goalNode = null;
         obstacles = obstacles != null ? obstacles : new List<MapTile>();
 
         // Add the start node.
@@ -161,7 +159,7 @@ public static class Pathfinding
             }
         }
         // Reached only when every reachable tile was explored without meeting the destination.
-        return goalNode;
+        return null;
     }
 
     /// <summary>

@@ -85,13 +85,12 @@ public class SelectItem : GameState
 		//add all items enabled, up to a max of 3
 		for (int i = 0; i < currentUnit.inventory.Count && i < 3; i++)
 		{
-			CrossMenu.ButtonTemplate temp = new CrossMenu.ButtonTemplate(
+			menuTemplate.Add(new CrossMenu.ButtonTemplate(
 				currentUnit.inventory[i].name,
 				currentUnit.inventory[i].icon,
 				currentUnit.inventory[i].consumable ? string.Empty : "∞",
 				true
-			);
-			menuTemplate.Add(temp);
+			));
 		}
 
 		//Load the buttons with the template

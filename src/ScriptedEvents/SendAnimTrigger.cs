@@ -25,13 +25,13 @@ namespace ScriptedEvents
 
         public override void Execute()
 		{
-			Animator component  = GameObject.Find(this.Destination).GetComponent<Animator>();
+			Animator animator = GameObject.Find(this.Destination).GetComponent<Animator>();
 			
 			// With reset set, a pending trigger is cleared instead of fired.
 			if(!reset)
-				component.SetTrigger(this.Trigger);
+				animator.SetTrigger(this.Trigger);
 			else
-				component.ResetTrigger(this.Trigger);
+				animator.ResetTrigger(this.Trigger);
 		}
     }
 }
