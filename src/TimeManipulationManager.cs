@@ -6,7 +6,7 @@ public class TimeManipulationManager : MonoBehaviour
     /// <summary>
     /// Indexed by the saved text speed setting; an index outside 0..3 throws in Start.
     /// </summary>
-    private float[] SpeedPerSetting = {1,1.5f,2,11 };
+    private float[] TextSpeedPerSetting = {1,1.5f,2,11 };
     /// <summary>
     /// Floor for ForwardOnlyFactor, set once in Start from the saved setting.
     /// </summary>
@@ -22,7 +22,7 @@ public class TimeManipulationManager : MonoBehaviour
 
     void Start()
     {
-        ForwardOnlyMinimum = SpeedPerSetting[PlayerPrefs.GetInt("LastTextSpeedPicked")];
+        ForwardOnlyMinimum = TextSpeedPerSetting[PlayerPrefs.GetInt("LastTextSpeedPicked")];
         GameSpeedDefault = GameSpeedPerSetting[PlayerPrefs.GetInt ("LastGameSpeedPicked")];
     }
 

@@ -63,7 +63,7 @@ public class TitleScreenScript : MonoBehaviour
 		return TextSpeed[SelectedTextSpeed];
 	}
 
-	public string GetCurrenAutoSkip(){
+	public string GetCurrentAutoSkip(){
 		return AutoSkip[SelectedAutoSkip];
 	}
 

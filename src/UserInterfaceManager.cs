@@ -3,8 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections;
 using UnityEngine.EventSystems;
-using static LocalizationManager;
-using static TerrainType;
 
 /// <summary>
 /// A singleton developed to keep track of all of the different behaviours we need,
@@ -202,13 +200,13 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
         //All this loop stuff prevents the scene from loading if the scene is ALREADY loaded
         for (int i = 0; i < SceneManager.sceneCount; i++)
         {
-            Scene temp = SceneManager.GetSceneAt(i);
+            Scene scene = SceneManager.GetSceneAt(i);
 
-            if (temp.name == "VolumeControl")
+            if (scene.name == "VolumeControl")
             {
                 VolumeControlExists = true;
             }
-            if (temp.name == "Interface")
+            if (scene.name == "Interface")
             {
                 InterfaceSceneExists = true;
             }
@@ -294,8 +292,7 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
     /// </summary>
     public IEnumerator Say (Unit TalkingUnit, BarkActionType TypeOfBark, string ActionTypeDetails= "", float SelfHPPercentage = -1f, float TargetHPPercentage = -1f, float OptionalDelay = 0, bool Ally=false,  ChatBubbleType CBT = ChatBubbleType.Combat)
     {
-        string ThingToSay = string.Empty;
-        ThingToSay = BarksManager.Instance.GetBark(TalkingUnit, TypeOfBark, ActionTypeDetails, SelfHPPercentage, TargetHPPercentage);
+        string ThingToSay = BarksManager.Instance.GetBark(TalkingUnit, TypeOfBark, ActionTypeDetails, SelfHPPercentage, TargetHPPercentage);
 
 
         if (TalkingUnit.team == Unit.Team.Player)
@@ -710,8 +707,8 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
             LandWindowANM.SetTrigger("Swap");
 
             TerrainBackground.sprite = MapRulesCSV.FindCombatScape(myTerrain);
-            TerrainName.text = instance.GetLocalizedValue(myTerrain.DisplayName);
-            TerrainDescription.text = instance.GetLocalizedValue("LandEffect_Field");
+            TerrainName.text = LocalizationManager.instance.GetLocalizedValue(myTerrain.DisplayName);
+            TerrainDescription.text = LocalizationManager.instance.GetLocalizedValue("LandEffect_Field");
             // landEffect is shown as a percentage, so 0.25 displays as 25%.
             TerrainDamageValue.text = myTerrain.landEffect * 100 + "%";
         }

@@ -100,7 +100,7 @@ public class VolumeControlScript : MonoBehaviour
     public void MuteSound(bool NewValue)
     {
         MutedSound = NewValue;
-        PlayerPrefs.SetInt("MutedSound", NewValue ? -1 : 00);
+        PlayerPrefs.SetInt("MutedSound", NewValue ? -1 : 0);
 
 
         
@@ -111,7 +111,7 @@ public class VolumeControlScript : MonoBehaviour
     public void MuteMusic(bool NewValue)
     {
         MutedMusic = NewValue;
-        PlayerPrefs.SetInt("MutedMusic", NewValue ? -1 : 00);
+        PlayerPrefs.SetInt("MutedMusic", NewValue ? -1 : 0);
 
 
        
@@ -122,7 +122,7 @@ public class VolumeControlScript : MonoBehaviour
     public void MuteVoice(bool NewValue)
     {
         MutedVoice = NewValue;
-        PlayerPrefs.SetInt("MutedVoice", NewValue ? -1 : 00);
+        PlayerPrefs.SetInt("MutedVoice", NewValue ? -1 : 0);
 
 
         VolumeSystem.SetVoiceStuff();
