@@ -1,7 +1,6 @@
 // Scene builder for VillageMap: the village explored after the victory (ExplorationManager and its
 // FreeMovement), its villagers, story triggers, door, roof and crops. Terrains, classes and units
 // come from the battle's makers (WorldMapScene.cs).
-using Cinemachine;
 using UnityEngine;
 
 public static partial class Scenes

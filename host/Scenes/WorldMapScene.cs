@@ -2,7 +2,6 @@
 // grid of terrain tiles, with the ten units its cutscenes name. The terrain, action, class and unit
 // makers are public so other scenes and the tests can reuse them.
 using System.Collections.Generic;
-using Cinemachine;
 using StandIn;
 using UnityEngine;
 
