@@ -136,17 +136,17 @@ public class BarksManager : Singleton<BarksManager>
 
             foreach (IndividualBark Iterative in IndividualBarks)
             {
-                int TempScore = 0;
+                int DetailsBonus = 0;
                 float IterativeSHPC = Iterative.BaseBark.SelfHPCondition;
                 // Bark conditions are truncated, not rounded up, so 0.99 counts as 3.
                 int ConvertedIB_SHPCondition = (int)(IterativeSHPC * 4);
                 float IterativeTHPC = Iterative.BaseBark.TargetHPCondition;
                 int ConvertedIB_THPCondition = (int)(IterativeTHPC * 4);
-                TempScore += ((ActionTypeDetails == Iterative.BaseBark.ActionTypeDetails) ? 2 : 0);
+                DetailsBonus += ((ActionTypeDetails == Iterative.BaseBark.ActionTypeDetails) ? 2 : 0);
 
                 // Lower health conditions mean more specific barks and a higher score; matching
                 // details add 2.
-                CurrentScore = 10 - ConvertedIB_SHPCondition - ConvertedIB_THPCondition + TempScore;
+                CurrentScore = 10 - ConvertedIB_SHPCondition - ConvertedIB_THPCondition + DetailsBonus;
                 // A bark qualifies only if the unit and target have at most its health bands; on
                 // equal scores the later bark wins.
                 if(ConvertedSelfHPCondition <= ConvertedIB_SHPCondition

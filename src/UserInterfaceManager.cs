@@ -235,16 +235,16 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
         canvas = GameObject.FindGameObjectWithTag("Interface");
         eventSystem = FindObjectOfType<EventSystem>();
 
-        GameObject GetStuff;
-        GetStuff = GameObject.Find("HeroPortraitBackground");
-        HeroPortraitANM = GetStuff.GetComponent<Animator>();
-        HeroVoiceAS = GetStuff.GetComponent<AudioSource>();
-        GetStuff = GameObject.Find("EnemyPortraitBackground");
-        EnemyPortraitANM = GetStuff.GetComponent<Animator>();
-        EnemyVoiceAS = GetStuff.GetComponent<AudioSource>();
-        GetStuff = GameObject.Find("AllyPortraitBackground");
-        AllyPortraitANM = GetStuff.GetComponent<Animator>();
-        AllyVoiceAS = GetStuff.GetComponent<AudioSource>();
+        GameObject FoundObject;
+        FoundObject = GameObject.Find("HeroPortraitBackground");
+        HeroPortraitANM = FoundObject.GetComponent<Animator>();
+        HeroVoiceAS = FoundObject.GetComponent<AudioSource>();
+        FoundObject = GameObject.Find("EnemyPortraitBackground");
+        EnemyPortraitANM = FoundObject.GetComponent<Animator>();
+        EnemyVoiceAS = FoundObject.GetComponent<AudioSource>();
+        FoundObject = GameObject.Find("AllyPortraitBackground");
+        AllyPortraitANM = FoundObject.GetComponent<Animator>();
+        AllyVoiceAS = FoundObject.GetComponent<AudioSource>();
 
         HeroSpeechBubbleANM = GameObject.Find("HeroSpeechBubbleController").GetComponent<Animator>();
         EnemySpeechBubbleANM = GameObject.Find("EnemySpeechBubbleController").GetComponent<Animator>();
@@ -254,15 +254,15 @@ public class UserInterfaceManager : Singleton<UserInterfaceManager>
         EnemySpeechBubbleTXT = GameObject.Find("EnemySpeechText").GetComponent<Text>();
         AllySpeechBubbleTXT = GameObject.Find("AllySpeechText").GetComponent<Text>();
 
-        GetStuff = GameObject.Find("HeroSpeechBubble");
-        HeroSpeechBubbleRect = GetStuff.GetComponent<RectTransform>();
-        HeroSpeechBubbleIMG = GetStuff.GetComponent<Image>();
-        GetStuff = GameObject.Find("EnemySpeechBubble");
-        EnemySpeechBubbleRect = GetStuff.GetComponent<RectTransform>();
-        EnemySpeechBubbleIMG = GetStuff.GetComponent<Image>();
-        GetStuff = GameObject.Find("AllySpeechBubble");
-        AllySpeechBubbleRect = GetStuff.GetComponent<RectTransform>();
-        AllySpeechBubbleIMG = GetStuff.GetComponent<Image>();
+        FoundObject = GameObject.Find("HeroSpeechBubble");
+        HeroSpeechBubbleRect = FoundObject.GetComponent<RectTransform>();
+        HeroSpeechBubbleIMG = FoundObject.GetComponent<Image>();
+        FoundObject = GameObject.Find("EnemySpeechBubble");
+        EnemySpeechBubbleRect = FoundObject.GetComponent<RectTransform>();
+        EnemySpeechBubbleIMG = FoundObject.GetComponent<Image>();
+        FoundObject = GameObject.Find("AllySpeechBubble");
+        AllySpeechBubbleRect = FoundObject.GetComponent<RectTransform>();
+        AllySpeechBubbleIMG = FoundObject.GetComponent<Image>();
 
         MapRulesCSV = GameObject.Find("MapRules").GetComponent<CombatScapeVisuals>();
 
